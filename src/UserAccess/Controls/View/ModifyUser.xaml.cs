@@ -1,0 +1,19 @@
+using System.Windows.Controls;
+
+using Belvatia.MelriRio.Common.Presentation.Controls.Events;
+
+namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.View
+{
+    /// <summary>
+    /// Interaction logic for ModifyUser.xaml
+    /// </summary>
+    public partial class ModifyUser : UserControl
+    {
+        public ModifyUser()
+        {
+            // InitializeComponent also creates the ModifyUserViewModel that the XAML sets as
+            // DataContext.
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,148 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.ComponentModel;
+using System.Linq;
+using Belvatia.MelriRio.Common.Contract.Authentication;
+using Belvatia.MelriRio.Common.Presentation.Command;
+using Belvatia.MelriRio.Common.Presentation.Translation;
+using Belvatia.MelriRio.Common.Presentation.ViewModel;
+
+namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ViewModel
+{
+    /// <summary>
+    /// Loads all groups in the background and exposes the roles of the selected group.
+    /// </summary>
+    public class ChooseGroupViewModel : BasePropertyChanged
+    {
+        private ObservableCollection<GroupContainer> allGroups;
+        private GetAllGroupsOutput allGroupsOutput;
+        private bool areGroupsUpdating;
+        private GroupContainer selectedGroup;
+        private IList<RoleContainer> selectedGroupRoles;
+
+        public ObservableCollection<GroupContainer> AllGroups
+        {
+            get
+            {
+                // Every read starts a refresh and returns the current collection at once. The
+                // collection is filled later, when the background fetch completes.
+                GetAllGroups();
+                return allGroups;
+            }
+            set
+            {
+                allGroups = value;
+                OnPropertyChanged(() => AllGroups);
+            }
+        }
+
+        public GroupContainer SelectedGroup
+        {
+            get
+            {
+                return selectedGroup;
+            }
+            set
+            {
+                selectedGroup = value;
+
+                // Clearing the selection reloads the groups. Choosing a group needs a finished
+                // load, because allGroupsOutput is set only by the background fetch.
+                if (value == null)
+                {
+                    UpdateAllGroups();
+                }
+                else
+                {
+                    SelectedGroupRoles = allGroupsOutput.GroupRolesCollection[selectedGroup.GroupId];
+                }
+
+                OnPropertyChanged(() => SelectedGroup);
+            }
+        }
+
+        public IList<RoleContainer> SelectedGroupRoles
+        {
+            get
+            {
+                return selectedGroupRoles;
+            }
+            set
+            {
+                selectedGroupRoles = value;
+                OnPropertyChanged(() => SelectedGroupRoles);
+            }
+        }
+
+        public void GetAllGroups()
+        {
+            if (allGroups == null)
+            {
+                allGroups = new ObservableCollection<GroupContainer>();
+            }
+
+            UpdateAllGroups();
+        }
+
+        public void UpdateAllGroups()
+        {
+            // No new fetch starts while the flag says one is running.
+            if (areGroupsUpdating)
+            {
+                return;
+            }
+
+            var bgWorker = new BackgroundWorker();
+            bgWorker.DoWork += BgWorkerDoWork;
+            bgWorker.RunWorkerCompleted += BgWorkerRunWorkerCompleted;
+            bgWorker.RunWorkerAsync();
+        }
+
+        private void BgWorkerDoWork(object sender, DoWorkEventArgs e)
+        {
+            areGroupsUpdating = true;
+            // Runs on a worker thread. The result is merged in the completed handler, which
+            // BackgroundWorker raises on the starting thread when that thread has a
+            // synchronization context.
+            allGroupsOutput = GuiAuthenticationConnector.Instance.GetConnector().GetAllGroups();
+
+        }
+
+        private void BgWorkerRunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
+        {
+            (sender as BackgroundWorker).Dispose();
+
+            // When no output was received, the flag is reset and the list is left unchanged.
+            if (allGroupsOutput == null)
+            {
+                areGroupsUpdating = false;
+                return;
+            }
+
+            // The merge runs only when the counts differ; equal counts leave the list as it is.
+            if (allGroups.Count != allGroupsOutput.GroupList.Count)
+            {
+                // Groups whose GroupId is no longer returned are removed and new ones appended, so
+                // existing instances stay in the collection.
+                var disabledGroups = allGroups.Where(r => !allGroupsOutput.GroupList.Any(r1 => r1.GroupId == r.GroupId)).ToList();
+                foreach (var disabledgroup in disabledGroups)
+                {
+                    allGroups.Remove(disabledgroup);
+                }
+
+                foreach (var group in allGroupsOutput.GroupList)
+                {
+                    if (!allGroups.Any(r => r.GroupId == group.GroupId))
+                    {
+                        allGroups.Add(group);
+                    }
+                }
+
+                OnPropertyChanged(() => AllGroups);
+            }
+
+            areGroupsUpdating = false;
+        }
+    }
+}

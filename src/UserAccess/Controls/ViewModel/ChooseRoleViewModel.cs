@@ -1,0 +1,147 @@
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.ComponentModel;
+using System.Diagnostics.CodeAnalysis;
+using System.Linq;
+using Belvatia.MelriRio.Common.Contract.Authentication;
+using Belvatia.MelriRio.Common.Presentation.ViewModel;
+
+namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ViewModel
+{
+    /// <summary>
+    /// Role picker that lists roles from the authentication service and exposes the rights of the
+    /// selected role.
+    /// </summary>
+    public class ChooseRoleViewModel : BasePropertyChanged
+    {
+        private ObservableCollection<RoleContainer> allRoles;
+
+        private GetAllRolesOutput allRolesOutput;
+
+        private bool areRolesUpdating;
+
+        private RoleContainer selectedRole;
+
+        private IList<RightContainer> selectedRoleRights;
+
+        public ObservableCollection<RoleContainer> AllRoles
+        {
+            get
+            {
+                // Every read of AllRoles starts a background reload. The current collection is
+                // returned at once and updated in place when the call completes.
+                GetAllRoles();
+                return allRoles;
+            }
+            set
+            {
+                allRoles = value;
+                OnPropertyChanged(() => AllRoles);
+            }
+        }
+
+        public RoleContainer SelectedRole
+        {
+            get
+            {
+                return selectedRole;
+            }
+            set
+            {
+                selectedRole = value;
+                // Clearing the selection triggers a reload. Choosing a role looks up its rights in
+                // the most recently fetched result.
+                if (value == null)
+                {
+                    UpdateAllRoles();
+                }
+                else
+                {
+                    SelectedRoleRights = allRolesOutput.RoleRightsCollection[selectedRole.RoleId];
+                }
+
+                OnPropertyChanged(() => SelectedRole);
+            }
+        }
+
+        public IList<RightContainer> SelectedRoleRights
+        {
+            get
+            {
+                return selectedRoleRights;
+            }
+            set
+            {
+                selectedRoleRights = value;
+                OnPropertyChanged(() => SelectedRoleRights);
+            }
+        }
+
+        public void GetAllRoles()
+        {
+            if (allRoles == null)
+            {
+                allRoles = new ObservableCollection<RoleContainer>();
+            }
+
+            UpdateAllRoles();
+        }
+
+        public void UpdateAllRoles()
+        {
+            // Skips while a reload is in flight, so repeated reads of AllRoles do not stack
+            // service calls.
+            if (areRolesUpdating)
+            {
+                return;
+            }
+
+            var bgWorker = new BackgroundWorker();
+            bgWorker.DoWork += BgWorkerDoWork;
+            bgWorker.RunWorkerCompleted += BgWorkerRunWorkerCompleted;
+            bgWorker.RunWorkerAsync();
+        }
+
+        private void BgWorkerDoWork(object sender, DoWorkEventArgs e)
+        {
+            areRolesUpdating = true;
+            allRolesOutput = GuiAuthenticationConnector.Instance.GetConnector().GetAllRoles();
+        }
+
+        private void BgWorkerRunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
+        {
+            ((BackgroundWorker)sender).Dispose();
+            // A null result leaves the current list untouched.
+            if (allRolesOutput == null)
+            {
+                areRolesUpdating = false;
+                return;
+            }
+
+            // Reconciles only when the counts differ. Missing roles are removed and new ones
+            // appended in place, so the view stays bound to the same collection instance.
+            if (allRoles.Count != allRolesOutput.RoleList.Count)
+            {
+                List<RoleContainer> removableRoles = allRoles.Where(r => !allRolesOutput.RoleList.Any(r1 => r1.RoleId == r.RoleId)).ToList();
+                foreach (var removableRole in removableRoles)
+                {
+                    allRoles.Remove(removableRole);
+                }
+
+                foreach (var role in allRolesOutput.RoleList)
+                {
+                    var role1 = role;
+                    if (!allRoles.Any(r => r.RoleId == role1.RoleId))
+                    {
+                        allRoles.Add(role);
+                    }
+                }
+
+                OnPropertyChanged(() => AllRoles);
+            }
+
+            // The flag is cleared on both exit paths so later reloads can run.
+            areRolesUpdating = false;
+        }
+    }
+}
