@@ -21,7 +21,7 @@ namespace Belvatia.MelriRio.Common.Presentation.Explorer
 
         private readonly Stream iconStream;
 
-        private readonly List<Window> openedWindows = new List<Window>();
+        private static readonly List<Window> openedWindows = new List<Window>();
 
         /// <summary>
         /// Passed to ShowBalloonTip, which takes the timeout in milliseconds.

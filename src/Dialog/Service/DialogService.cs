@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System.Windows;
-using Belvatia.MelriRio.Common.Exception;
 using Belvatia.MelriRio.Common.FactoryDependency;
 using Belvatia.MelriRio.Common.Logging;
 using Belvatia.MelriRio.Common.Microkernel;

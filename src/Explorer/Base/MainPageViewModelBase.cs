@@ -1,13 +1,8 @@
 using System.Collections.Generic;
 using System;
-using Belvatia.MelriRio.Common.Security.Data;
 using Belvatia.MelriRio.Common.Security.Domains;
-using Belvatia.MelriRio.Common.Security.Interfaces;
-using Belvatia.MelriRio.Common.Presentation.Debug;
 using Belvatia.MelriRio.Common.Presentation.ViewModel;
 using Belvatia.MelriRio.Common.Presentation.Command;
-using Belvatia.MelriRio.Common.Presentation.Explorer.Common.Interface;
-using Belvatia.MelriRio.Common.Presentation.UserAccess.Views;
 using Belvatia.MelriRio.Common.Presentation.Explorer.Interface;
 
 namespace Belvatia.MelriRio.Common.Presentation.Explorer.Base

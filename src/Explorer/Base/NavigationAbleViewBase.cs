@@ -30,7 +30,14 @@ namespace Belvatia.MelriRio.Common.Presentation.Explorer.Base
         public BaseMainMenuViewModel MainMenuContentViewModel
         {
             get { return this.mainMenuContentViewModel; }
-            set { this.mainMenuContentViewModel = value; }
+            set
+            {
+                this.mainMenuContentViewModel = value;
+                if (value != null)
+                {
+                    value.Parent = this;
+                }
+            }
         }
 
         private ContentControl mainMenuContent;

@@ -1,9 +1,7 @@
 using System;
 using System.Diagnostics.CodeAnalysis;
 using Belvatia.MelriRio.Common.Presentation.Command;
-using Belvatia.MelriRio.Common.Presentation.CustomControls;
 using Belvatia.MelriRio.Common.Presentation.Explorer.Interface;
-using Belvatia.MelriRio.Common.Presentation.Explorer.Model;
 using Belvatia.MelriRio.Common.Presentation.Unit;
 using Belvatia.MelriRio.Common.Presentation.ViewModel;
 
