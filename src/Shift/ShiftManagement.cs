@@ -5,7 +5,6 @@ using System.Windows.Media;
 using Belvatia.MelriRio.Common.Contract.Authentication;
 using Belvatia.MelriRio.Common.Contract.ShiftManagement;
 using Belvatia.MelriRio.Common.Data;
-using Belvatia.MelriRio.Common.Data.ShiftManagement;
 using Belvatia.MelriRio.Common.Presentation.Shift.ViewModel;
 using Belvatia.MelriRio.Common.Presentation.UserAccess;
 
@@ -94,13 +93,13 @@ namespace Belvatia.MelriRio.Common.Presentation.Shift
             {
                 WorkerName = "shiftManager2",
                 Color = Brushes.LightSeaGreen,
-                WorkerId = new Guid("98543287-A1CA-4DF2-AE6B-0F72AD8BD6CE")
+                WorkerId = new Guid("5C0E2B1D-7F4A-4E36-9B8C-2D61A7F3E904")
             };
             WorkerViewModel manager3 = new WorkerViewModel()
             {
                 WorkerName = "shiftManager3",
                 Color = Brushes.LightYellow,
-                WorkerId = new Guid("98543287-A1CA-4DF2-AE6B-0F72AD8BD6CE")
+                WorkerId = new Guid("E3A9D5C2-1B7F-4C08-8E4D-6F2B9A0C7D15")
             };
             shiftManagers.Add(manager1);
             shiftManagers.Add(manager2);
