@@ -87,7 +87,7 @@ namespace Belvatia.MelriRio.Common.Presentation.Translation
 			return TranslateString(key.ToString());
 		}
 
-		public static string TranslateString(string key)
+		public static string TranslateString(this string key)
 		{
 			return TranslateString(key, CurrentCulture);
 		}
@@ -121,9 +121,7 @@ namespace Belvatia.MelriRio.Common.Presentation.Translation
 		{
 			var cultureInfos = new List<CultureInfo>();
 
-			// Reads the field, not the property. Before the first translation only the invariant
-			// culture is returned.
-			if (resourceManager is ServiceResourceManager)
+			if (ResourceManager is ServiceResourceManager)
 			{
 				cultureInfos = (resourceManager as ServiceResourceManager).GetAllCultures();
 			}
@@ -174,10 +172,10 @@ namespace Belvatia.MelriRio.Common.Presentation.Translation
 			return returnBinding;
 		}
 
-		public static Binding CreateTranslateBinding(string key, params object[] args)
+		public static Binding CreateTranslateBinding(this string key, params object[] args)
 		{
 			// Formatted once. Later changes to args do not update the binding.
-			return CreateTranslateBinding(string.Format(key, args));
+			return CreateTranslateBinding((object)string.Format(key, args));
 		}
 
 		#endregion

@@ -3,9 +3,9 @@ using System.ComponentModel;
 using System.Security.Permissions;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Data;
 using Infragistics.Windows.Editors;
 using Belvatia.MelriRio.Common.Presentation.Command;
-using Belvatia.MelriRio.Common.Presentation.Translation.Controls.Command;
 
 namespace Belvatia.MelriRio.Common.Presentation.Translation.Controls
 {
