@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
@@ -9,11 +8,11 @@ using Xunit;
 
 namespace Belvatia.MelriRio.Common.Tests
 {
-    public class TranslationTests : IDisposable
+    public class TranslationTests
     {
         private static readonly CultureInfo German = CultureInfo.GetCultureInfo("de-DE");
 
-        public void Dispose()
+        public TranslationTests()
         {
             Translate.SetCurrentCulture(CultureInfo.GetCultureInfo("en-US"));
         }
