@@ -40,26 +40,26 @@ namespace Belvatia.MelriRio.Common.Presentation.Unit
             // UnitSet.
             switch (unitType)
             {
-                case UnitType.MassUnitType:
+                case UnitType.Mass:
                     // The path string must match a UnitSet property name exactly.
                     binding.Path = new System.Windows.PropertyPath("MassUnit", Instance.MassUnit);
                     break;
-                case UnitType.LengthUnitType:
+                case UnitType.Length:
                     binding.Path = new System.Windows.PropertyPath("LengthUnit", Instance.LengthUnit);
                     break;
-                case UnitType.PressureUnitType:
+                case UnitType.Pressure:
                     binding.Path = new System.Windows.PropertyPath("PressureUnit", Instance.PressureUnit);
                     break;
-                case UnitType.TemperatureUnitType:
+                case UnitType.Temperature:
                     binding.Path = new System.Windows.PropertyPath("TemperatureUnit", Instance.TemperatureUnit);
                     break;
-                case UnitType.CurrentUnitType:
+                case UnitType.Current:
                     binding.Path = new System.Windows.PropertyPath("CurrentUnit", Instance.CurrentUnit);
                     break;
-                case UnitType.TimeUnitType:
+                case UnitType.Time:
                     binding.Path = new System.Windows.PropertyPath("TimeUnit", Instance.TimeUnit);
                     break;
-                case UnitType.NoneUnitType:
+                case UnitType.None:
                     binding.Path = new System.Windows.PropertyPath("NoneUnit", Instance.NoneUnit);
                     break;
             }
@@ -74,25 +74,25 @@ namespace Belvatia.MelriRio.Common.Presentation.Unit
             // An unlisted unit type returns null.
             switch (unitType)
             {
-                case UnitType.MassUnitType:
+                case UnitType.Mass:
                     unit = Instance.MassUnit;
                     break;
-                case UnitType.LengthUnitType:
+                case UnitType.Length:
                     unit = Instance.LengthUnit;
                     break;
-                case UnitType.PressureUnitType:
+                case UnitType.Pressure:
                     unit = Instance.PressureUnit;
                     break;
-                case UnitType.TemperatureUnitType:
+                case UnitType.Temperature:
                     unit = Instance.TemperatureUnit;
                     break;
-                case UnitType.CurrentUnitType:
+                case UnitType.Current:
                     unit = Instance.CurrentUnit;
                     break;
-                case UnitType.TimeUnitType:
+                case UnitType.Time:
                     unit = Instance.TimeUnit;
                     break;
-                case UnitType.NoneUnitType:
+                case UnitType.None:
                     unit = Instance.NoneUnit;
                     break;
             }

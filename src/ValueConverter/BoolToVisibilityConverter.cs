@@ -10,7 +10,7 @@ namespace Belvatia.MelriRio.Common.Presentation.ValueConverter
     /// Converts bool values to its <see cref="System.Windows.Visibility"/> representation.
     /// </summary>
     [ValueConversion(typeof(bool), typeof(Visibility))]
-    public class BoolToVisibilityConverter : MarkupExtension, IValueConverter
+    public class BoolToVisibilityConverter : System.Windows.Markup.MarkupExtension, IValueConverter
     {
         /// <summary>
         /// One shared instance is handed out for every XAML use; the converter holds no state.

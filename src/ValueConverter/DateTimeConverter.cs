@@ -2,7 +2,6 @@ using System;
 using System.Globalization;
 using System.Windows.Data;
 using System.Windows.Markup;
-using Belvatia.MelriRio.Common.Helper.Date;
 
 namespace Belvatia.MelriRio.Common.Presentation.ValueConverter
 {
@@ -11,7 +10,7 @@ namespace Belvatia.MelriRio.Common.Presentation.ValueConverter
     /// extension it hands out one shared instance.
     /// </summary>
     [ValueConversion(typeof(System.DateTime), typeof(System.DateTime))]
-    public class DateTimeConverter : MarkupExtension, IValueConverter
+    public class DateTimeConverter : System.Windows.Markup.MarkupExtension, IValueConverter
     {
         private static DateTimeConverter converter;
 

@@ -3,7 +3,6 @@ namespace Belvatia.MelriRio.Common.Presentation.ValueConverter
     using System.Windows;
 
     using Belvatia.MelriRio.Common.Unit;
-    using Belvatia.MelriRio.Common.Unit.Factory;
 
     public class PureUnitConverter : UnitBaseConverter
     {
