@@ -2,7 +2,6 @@ using System;
 using System.Globalization;
 using Belvatia.MelriRio.Common.Presentation.UserAccess;
 using Belvatia.MelriRio.Common.Security.Domains;
-using Belvatia.MelriRio.Common.Security.Extensions;
 
 namespace Belvatia.MelriRio.Common.Presentation.ValueConverter
 {

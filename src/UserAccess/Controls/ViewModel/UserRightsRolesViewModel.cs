@@ -19,7 +19,7 @@ using Belvatia.MelriRio.Common.Presentation.UserAccess;
 using Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.Common.Interface;
 using Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ModifyRole.ViewModel;
 using Belvatia.MelriRio.Common.Presentation.ViewModel;
-using Belvatia.MelriRio.Common.Security.Domains.DomainHelper;
+using static Belvatia.MelriRio.Common.Security.Domains.DomainHelper;
 
 namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ViewModel
 {
