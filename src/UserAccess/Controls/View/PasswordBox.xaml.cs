@@ -7,6 +7,7 @@ namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.View
     using System.Text.RegularExpressions;
     using System.Windows;
     using System.Windows.Controls;
+    using System.Windows.Data;
     using System.Windows.Input;
 
     using Belvatia.MelriRio.Common.RegularExpressions;
