@@ -56,8 +56,8 @@ namespace Belvatia.MelriRio.Common.Presentation.EmsViewer
             get
             {
                 // Double-checked locking: the lock is taken only while no instance exists yet. The
-                // constructor subscribes to ConnectionChangedEvent, so a Connected state raised
-                // before the first access is not seen.
+                // constructor subscribes to ConnectionChangedEvent; a connector that is already
+                // connected tells it so on the thread that created the connector.
                 if (EmsContainer.instance == null)
                 {
                     lock (EmsContainer.syncRoot)
@@ -257,7 +257,7 @@ namespace Belvatia.MelriRio.Common.Presentation.EmsViewer
         /// </summary>
         /// <param name="emsItem"><code>EmsItemDataExt</code> that should be written.</param>
         /// <param name="value">Value for data item.</param>
-        public void SaveEmsValue(EmsItemDataExt emsItem, double value)
+        public void SaveEmsValue(EmsItemDataExt emsItem, IConvertible value)
         {
             var emsToWrite = new EmsItemDataExt(emsItem, emsItem.FullName, emsItem.DataType);
             switch (emsItem.DataType)
@@ -272,9 +272,8 @@ namespace Belvatia.MelriRio.Common.Presentation.EmsViewer
                     emsToWrite.Value = Convert.ToBoolean(value);
                     break;
                 default:
-                    // All other data types are sent as Int16, rounded half to even. A value
-                    // outside -32768..32767 throws OverflowException, e.g. 40000.
-                    emsToWrite.Value = Convert.ToInt16(value);
+                    // All other data types are sent as given, in the item's own type.
+                    emsToWrite.Value = value;
                     break;
             }
             

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Belvatia.MelriRio.Common.Contract.Ems;
 using Belvatia.MelriRio.Common.Contract.Ems.Item;
+using Belvatia.MelriRio.Common.Unit;
 
 namespace Belvatia.MelriRio.Stubs.Services
 {
@@ -18,7 +19,7 @@ namespace Belvatia.MelriRio.Stubs.Services
             Item(1, "Plant.Line1.Running", EmsItemDataType.Bool, true),
             Item(2, "Plant.Line1.Batch", EmsItemDataType.String, "B-1001"),
             Item(3, "Plant.Line1.StartedAt", EmsItemDataType.Datetime, new DateTime(2024, 5, 6, 6, 0, 0)),
-            Item(4, "Plant.Line1.Temperature", EmsItemDataType.Double, 21.5),
+            Item(4, "Plant.Line1.Temperature", EmsItemDataType.Double, 21.5, UnitType.Temperature),
             Item(5, "Plant.Line2.PieceCount", EmsItemDataType.Int32, 0)
         };
 
@@ -96,14 +97,14 @@ namespace Belvatia.MelriRio.Stubs.Services
             }
         }
 
-        private static EmsItem Item(int handle, string fullName, EmsItemDataType dataType, object value)
+        private static EmsItem Item(int handle, string fullName, EmsItemDataType dataType, object value, UnitType unitType = UnitType.None)
         {
-            return new EmsItem { Handle = handle, FullName = fullName, DataType = dataType, Value = value, DataQuality = EmsItemDataQualityType.Good };
+            return new EmsItem { Handle = handle, FullName = fullName, DataType = dataType, UnitType = unitType, Value = value, DataQuality = EmsItemDataQualityType.Good };
         }
 
         private static EmsItem Copy(EmsItem item)
         {
-            return Item(item.Handle, item.FullName, item.DataType, item.Value);
+            return Item(item.Handle, item.FullName, item.DataType, item.Value, item.UnitType);
         }
 
         private class Node : IEmsData

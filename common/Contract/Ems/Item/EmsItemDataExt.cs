@@ -1,7 +1,9 @@
+using Belvatia.MelriRio.Common.Unit;
+
 namespace Belvatia.MelriRio.Common.Contract.Ems.Item
 {
     /// <summary>
-    /// An item's data with its name and data type.
+    /// An item's data with its name, data type and unit type.
     /// </summary>
     public class EmsItemDataExt : EmsItemData
     {
@@ -24,5 +26,7 @@ namespace Belvatia.MelriRio.Common.Contract.Ems.Item
         public string FullName { get; set; }
 
         public EmsItemDataType DataType { get; set; }
+
+        public UnitType UnitType { get; set; }
     }
 }

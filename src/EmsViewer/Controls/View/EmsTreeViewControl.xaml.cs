@@ -12,6 +12,8 @@ namespace Belvatia.MelriRio.Common.Presentation.EmsViewer.Controls.View
         {
             // Named elements such as TreeControl stay null until this call loads the XAML.
             InitializeComponent();
+            EmsContainer.Instance.InitializedEvent += (sender, e) => TreeControl.ItemsSource = EmsContainer.Instance.GetHierarchicalItems();
+            TreeControl.ItemsSource = EmsContainer.Instance.GetHierarchicalItems();
         }
     }
 }

@@ -1,12 +1,8 @@
 using System;
 using System.Windows;
 using Infragistics.Windows.Editors;
-using Infragistics.Windows.Editors.Events;
-using Belvatia.MelriRio.Common.Contract.Authentication.Operation;
 using Belvatia.MelriRio.Common.Contract.Ems.Item;
-using Belvatia.MelriRio.Common.Data.MasterData.Measurement;
 using Belvatia.MelriRio.Common.Logging;
-using Belvatia.MelriRio.Common.Presentation.ServiceProvider;
 
 namespace Belvatia.MelriRio.Common.Presentation.EmsViewer.Controls.ViewModel
 {

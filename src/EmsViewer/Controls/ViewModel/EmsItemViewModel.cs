@@ -24,7 +24,7 @@ namespace Belvatia.MelriRio.Common.Presentation.EmsViewer.Controls.ViewModel
     /// Security bound HasUserRight based on EmsItemFullName + .Show or 
     /// Security bound HasUserEditRight based on EmsItemFullName + .Edit
     /// </summary>
-    public class EmsItemViewModel : EmsDataViewModel
+    public class EmsItemViewModel : EmsDataViewModel, IEquatable<EmsItemViewModel>
     {
         #region Dependency Properties
 
@@ -256,7 +256,7 @@ namespace Belvatia.MelriRio.Common.Presentation.EmsViewer.Controls.ViewModel
         #region Methods
 
 
-        public override bool Equals(object obj)
+        public new bool Equals(object obj)
         {
             if (obj == null)
             {
@@ -284,7 +284,7 @@ namespace Belvatia.MelriRio.Common.Presentation.EmsViewer.Controls.ViewModel
             return (object.Equals(p.FullName, this.FullName));
         }
 
-        public override int GetHashCode() 
+        public new int GetHashCode() 
         {
             // Stays consistent with Equals by hashing the full name. Throws when EmsItemExt is
             // null.

@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using Belvatia.MelriRio.Common.Data.Model.Ems;
 
 namespace Belvatia.MelriRio.Common.Presentation.EmsViewer.Controls.View.EmsItem
 {

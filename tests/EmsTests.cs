@@ -1,15 +1,18 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
+using System.Threading.Tasks;
 using Belvatia.MelriRio.Common.Contract.Ems;
 using Belvatia.MelriRio.Common.Contract.Ems.Item;
 using Belvatia.MelriRio.Common.Contract.Monitoring;
+using Belvatia.MelriRio.Common.Presentation.EmsViewer;
 using Xunit;
 
 namespace Belvatia.MelriRio.Common.Tests
 {
-    public class EmsConnectorTests
+    public class EmsTests
     {
         private class QueuedContext : SynchronizationContext
         {
@@ -45,6 +48,7 @@ namespace Belvatia.MelriRio.Common.Tests
         {
             var context = new QueuedContext();
             var states = new List<ConnectionChangedEventArgs.PossibleStates>();
+            var previous = SynchronizationContext.Current;
             SynchronizationContext.SetSynchronizationContext(context);
             try
             {
@@ -54,7 +58,7 @@ namespace Belvatia.MelriRio.Common.Tests
             }
             finally
             {
-                SynchronizationContext.SetSynchronizationContext(null);
+                SynchronizationContext.SetSynchronizationContext(previous);
             }
 
             context.Posted.Single()();
@@ -62,7 +66,7 @@ namespace Belvatia.MelriRio.Common.Tests
         }
 
         [Fact]
-        public void SubscribedItemsWriteComesBackThroughTheCallback()
+        public async Task SubscribedItemsWriteComesBackThroughTheCallback()
         {
             var connector = new EmsConnector(() => null, true);
             var batch = Find(connector, "Plant.Line1.Batch");
@@ -73,17 +77,53 @@ namespace Belvatia.MelriRio.Common.Tests
             connector.SetCallbackHandler(null, null, (sender, e) => changes.AddRange(e.DataItems), null);
             Assert.Equal(batch.Value, changes.Single().Value);
 
-            connector.ClientWriteItemsAsync(new List<EmsItemData>
+            await connector.ClientWriteItemsAsync(new List<EmsItemData>
             {
                 new EmsItemDataExt(batch, batch.FullName, batch.DataType) { Value = "B-2002" },
                 new EmsItemDataExt(temperature, temperature.FullName, temperature.DataType) { Value = 30.5 }
-            }).Wait();
+            });
 
             Assert.Equal(batch.Handle, changes.Last().Handle);
             Assert.Equal("B-2002", changes.Last().Value);
             Assert.Equal(EmsItemDataQualityType.Good, changes.Last().DataQuality);
             Assert.Equal(2, changes.Count);
             Assert.Equal(30.5, Find(connector, "Plant.Line1.Temperature").Value);
+        }
+
+        [Fact]
+        public void ContainerWritesEachItemTypeInItsOwnType()
+        {
+            // The container's load builds item view models, whose security bindings need WPF: it is
+            // created with a context that never runs the load, and its writes are watched through a connector.
+            var previous = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(new QueuedContext());
+            EmsContainer container;
+            try
+            {
+                container = EmsContainer.Instance;
+            }
+            finally
+            {
+                SynchronizationContext.SetSynchronizationContext(previous);
+            }
+
+            var connector = new EmsConnector(() => null, true);
+            var names = new[] { "Plant.Line1.Running", "Plant.Line1.Batch", "Plant.Line1.StartedAt", "Plant.Line1.Temperature", "Plant.Line2.PieceCount" };
+            var items = names.Select(name => Find(connector, name)).ToList();
+            var expected = new object[] { false, "B-3003", new DateTime(2024, 6, 1, 14, 0, 0), 1.5, 40000 };
+            var values = new ConcurrentDictionary<int, object>();
+            connector.SubscribeItemList(items.ToList<EmsItemData>());
+            connector.SetCallbackHandler(null, null, (sender, e) => { foreach (var item in e.DataItems) values[item.Handle] = item.Value; }, null);
+
+            // Typed as the item view models pass them.
+            container.SaveEmsValue(items[0], false);
+            container.SaveEmsValue(items[1], "B-3003");
+            container.SaveEmsValue(items[2], new DateTime(2024, 6, 1, 14, 0, 0));
+            container.SaveEmsValue(items[3], 1.5);
+            container.SaveEmsValue(items[4], 40000);
+
+            SpinWait.SpinUntil(() => expected.SequenceEqual(items.Select(item => values[item.Handle])), 5000);
+            Assert.Equal(expected, items.Select(item => values[item.Handle]));
         }
     }
 }
