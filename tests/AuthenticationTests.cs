@@ -125,6 +125,27 @@ namespace Belvatia.MelriRio.Common.Tests
         }
 
         [Fact]
+        public void OwnPasswordChangesAfterTheOldOneIsCheckedOnAConnectorOfItsOwn()
+        {
+            CreateUser(SignIn("admin", "admin"), "gerd");
+            Guid session = SignIn("gerd", "gerd");
+
+            // As ChangeMyPasswordViewModel does it: the check signs in and off on its own connector.
+            var check = new AuthenticationConnector();
+            Func<string, LoginInput> old = p => new LoginInput { ClientType = ClientType.CustomerApplication, UserName = Gui.LoggedUserName, UserHashedPassword = Hash(p) };
+            Assert.Throws<FaultException<UserInvalidPassword>>(() => check.Login(old("wrong")));
+            check.Login(old("gerd"));
+            check.Logoff();
+            Connector.ChangePassword(new ChangePasswordInput { CurrentUserSession = session, UserName = Gui.LoggedUserName, UserNewPassword = Hash("secret") });
+
+            Assert.NotEmpty(Connector.GetAllUsers());
+            Gui.Logoff();
+            Assert.Throws<FaultException<UserInvalidPassword>>(() => SignIn("gerd", "gerd"));
+            SignIn("gerd", "secret");
+            Gui.Logoff();
+        }
+
+        [Fact]
         public void CallWithSessionEndedByLogoffIsRefused()
         {
             Guid session = SignIn("admin", "admin");

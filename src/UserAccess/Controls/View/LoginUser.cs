@@ -1,4 +1,5 @@
 namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.View {
+    using System;
     using System.Windows;
     using System.Windows.Controls;
     using Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.Common;
@@ -14,7 +15,8 @@ namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.View {
         {
             this.InitializeComponent();
             var viewModel = new LoginUserViewModel();
-            viewModel.RequestClose += this.Close;
+            // The view model asks from a timer's pool thread, so the close is raised on this view's dispatcher.
+            viewModel.RequestClose += () => Dispatcher.BeginInvoke(new Action(this.Close));
             DataContext = viewModel;
         }
 

@@ -1,6 +1,5 @@
 using System.Windows.Controls;
 
-using Belvatia.MelriRio.Common.Presentation.Controls.Events;
 
 namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.View
 {

@@ -3,7 +3,6 @@ using System.ServiceModel;
 using System.Timers;
 using System.Windows;
 using System.Windows.Input;
-using Microsoft.Practices.Prism.ViewModel;
 using Belvatia.MelriRio.Common.Contract.Authentication;
 using Belvatia.MelriRio.Common.AppConfig;
 using Belvatia.MelriRio.Common.Contract;
@@ -325,7 +324,7 @@ namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ViewModel
         {
             ((Timer)sender).Stop();
             ((Timer)sender).Dispose();
-            // This runs on a thread-pool thread, so RequestClose is raised off the UI thread.
+            // This runs on a thread-pool thread; LoginUser raises its own RequestClose on its dispatcher.
             ResetViewModel();
             Close();
         }

@@ -49,7 +49,7 @@ namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ViewModel
         /// <summary>
         /// Created on first read, so every binding gets the same command instance.
         /// </summary>
-        public ICommand LogoutUserCommand { get { return logoutUserCommand ?? (logoutUserCommand = new GenericCommand(LogoutUser)); } }
+        public ICommand LogoutUserCommand { get { return logoutUserCommand ?? (logoutUserCommand = new GenericCommand(LogoutUser, canExecute => CanLogoutUserExecute)); } }
 
         #endregion
 

@@ -11,7 +11,6 @@ using System.Windows.Input;
 using Belvatia.MelriRio.Common.AppConfig;
 using Belvatia.MelriRio.Common.Contract.Authentication;
 using Belvatia.MelriRio.Common.Contract.Authentication.FaultInfos;
-using Belvatia.MelriRio.Common.Helper.Errors;
 using Belvatia.MelriRio.Common.Helper.Translation;
 using Belvatia.MelriRio.Common.Presentation.Command;
 using Belvatia.MelriRio.Common.Presentation.Translation;
@@ -202,7 +201,7 @@ namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ViewModel {
           Login != null &&
           String.IsNullOrWhiteSpace(Login.UserName) == false &&
           String.IsNullOrWhiteSpace(NewPassword) == false &&
-          GuiAuthenticationConnector.Instance.LoggedUserData.SessionId != Guid.Empty &&
+          GuiAuthenticationConnector.Instance.IsUserLoggedIn &&
           NewPassword == RepeatNewPassword;
       }
     }
@@ -285,7 +284,7 @@ namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ViewModel {
         return
           Login != null &&
           String.IsNullOrWhiteSpace(Login.UserName) == false &&
-          GuiAuthenticationConnector.Instance.LoggedUserData.SessionId != Guid.Empty &&
+          GuiAuthenticationConnector.Instance.IsUserLoggedIn &&
           Login.ActiveTo != UserActiveTo;
       }
     }

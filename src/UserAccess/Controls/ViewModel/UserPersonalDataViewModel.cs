@@ -7,7 +7,6 @@ using System.Timers;
 using System.Windows;
 using System.Windows.Data;
 using System.Windows.Input;
-using Microsoft.Practices.Prism.ViewModel;
 using Belvatia.MelriRio.Common.Contract;
 using Belvatia.MelriRio.Common.Contract.Authentication;
 using Belvatia.MelriRio.Common.AppConfig;
@@ -52,7 +51,7 @@ namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ViewModel
             {
                 // Saving needs a selected user, loaded data, an active session and no field with
                 // an outstanding validation error.
-                return Login != null && PersonalData != null && GuiAuthenticationConnector.Instance.LoggedUserData.SessionId != Guid.Empty && errors.Count == 0;
+                return Login != null && PersonalData != null && GuiAuthenticationConnector.Instance.IsUserLoggedIn && errors.Count == 0;
             }
         }
 
