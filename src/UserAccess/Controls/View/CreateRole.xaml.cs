@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
-using Belvatia.MelriRio.Common.Contract.Authentication.Data;
 
 namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.View
 {

@@ -1,15 +1,8 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
-using Belvatia.MelriRio.Common.Presentation.BaseClasses;
-using Belvatia.MelriRio.Common.Presentation.Enum;
 using Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ViewModel;
-using Belvatia.MelriRio.Common.Presentation.CrossControlFunctions;
-using Belvatia.MelriRio.Common.Data.Plant.User;
-using Belvatia.MelriRio.Common.Utility.SettingsManager;
-using Belvatia.MelriRio.Common.Presentation.BaseClasses.AttachedProperties.ButtonAttachedProperty;
 using System.Windows.Controls.Primitives;
-using Infragistics.Windows.Controls;
 
 namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.View
 {

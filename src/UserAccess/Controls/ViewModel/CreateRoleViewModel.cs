@@ -12,7 +12,6 @@ using Belvatia.MelriRio.Common.Presentation.Translation;
 using Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.Common.Interface;
 using Belvatia.MelriRio.Common.Presentation.ViewModel;
 using Belvatia.MelriRio.Common.Security.Domains;
-using Belvatia.MelriRio.Common.Security.Extensions;
 using System.Windows.Data;
 
 namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ViewModel

@@ -19,7 +19,6 @@ namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ViewModel
     using Belvatia.MelriRio.Common.Presentation.ViewModel;
     using Belvatia.MelriRio.Common.Security;
     using Belvatia.MelriRio.Common.Security.Domains;
-    using Belvatia.MelriRio.Common.Security.Rights;
 
     /// <summary>
     /// ViewModel for the Usergroups-view

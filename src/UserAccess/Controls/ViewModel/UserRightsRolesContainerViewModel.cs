@@ -12,14 +12,12 @@ using System.Windows.Input;
 using Belvatia.MelriRio.Common.Contract.Authentication;
 using Belvatia.MelriRio.Common.Contract.Authentication.FaultInfos;
 using Belvatia.MelriRio.Common.FaultContract;
-using Belvatia.MelriRio.Common.Data.GuiAuth;
 
 using Belvatia.MelriRio.Common.Helper.Translation;
 
 using Belvatia.MelriRio.Common.Presentation.Command;
 using Belvatia.MelriRio.Common.Presentation.ViewModel;
 using Belvatia.MelriRio.Common.Presentation.Translation;
-using Belvatia.MelriRio.Common.Security.Interfaces;
 using Belvatia.MelriRio.Common.Security.Domains;
 
 #endregion

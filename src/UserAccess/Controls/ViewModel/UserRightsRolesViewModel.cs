@@ -12,12 +12,9 @@ using Belvatia.MelriRio.Common.AppConfig;
 using Belvatia.MelriRio.Common.Contract.Authentication;
 using Belvatia.MelriRio.Common.Helper.Translation;
 using Belvatia.MelriRio.Common.Presentation.Command;
-using Belvatia.MelriRio.Common.Presentation.ExceptionHandling;
-using Belvatia.MelriRio.Common.Presentation.iDevice.Connector.GuiConnector;
 using Belvatia.MelriRio.Common.Presentation.Translation;
 using Belvatia.MelriRio.Common.Presentation.UserAccess;
 using Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.Common.Interface;
-using Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ModifyRole.ViewModel;
 using Belvatia.MelriRio.Common.Presentation.ViewModel;
 using static Belvatia.MelriRio.Common.Security.Domains.DomainHelper;
 

@@ -12,7 +12,6 @@ using System.Windows.Input;
 
 using Belvatia.MelriRio.Common.Contract.Authentication;
 using Belvatia.MelriRio.Common.Contract.Authentication.FaultInfos;
-using Belvatia.MelriRio.Common.Data.GuiAuth;
 using Belvatia.MelriRio.Common.FaultContract;
 using Belvatia.MelriRio.Common.Helper.Translation;
 using Belvatia.MelriRio.Common.Presentation.Command;
@@ -20,7 +19,6 @@ using Belvatia.MelriRio.Common.Presentation.ViewModel;
 using Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.Common.Interface;
 using Belvatia.MelriRio.Common.Presentation.Translation;
 using Belvatia.MelriRio.Common.AppConfig;
-using Belvatia.MelriRio.Common.Security.Interfaces;
 using Belvatia.MelriRio.Common.Security.Domains;
 
 using Timer = System.Timers.Timer;

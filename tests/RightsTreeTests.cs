@@ -1,0 +1,92 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.ServiceModel;
+using Belvatia.MelriRio.Common.Contract;
+using Belvatia.MelriRio.Common.Contract.Authentication;
+using Belvatia.MelriRio.Common.Contract.Authentication.FaultInfos;
+using Belvatia.MelriRio.Common.Presentation.UserAccess;
+using Belvatia.MelriRio.Common.Security.Domains;
+using Xunit;
+using Rights = Belvatia.MelriRio.Common.Security.Domains.DomainHelper.Domains.Authentication;
+
+namespace Belvatia.MelriRio.Common.Tests
+{
+    /// <summary>
+    /// The calls the role, rights tree and user rights pages make, through the connector against the stand-in.
+    /// </summary>
+    public class RightsTreeTests
+    {
+        private static readonly GuiAuthenticationConnector Gui = GuiAuthenticationConnector.Instance;
+
+        private static AuthenticationConnector Connector
+        {
+            get { return Gui.GetConnector(); }
+        }
+
+        private static Guid SignInAdmin()
+        {
+            // MD5 of "admin", as PasswordBox hashes it.
+            Gui.LoggedUserData = Gui.Login(new LoginInput { ClientType = ClientType.CustomerApplication, UserName = "admin", UserHashedPassword = "21232f297a57a5a743894a0e4a801fc3" });
+            return Gui.LoggedUserData.SessionId;
+        }
+
+        private static Dictionary<Guid, bool> RoleRights(Guid session, Guid role)
+        {
+            return Connector.GetRoleRights(new StandardInput { CurrentUserSession = session, EntityId = role }).RoleRightCollection.ToDictionary(p => p.Key.RightId, p => p.Value);
+        }
+
+        [Fact]
+        public void RoleRightsFromTheTreeAreReadChangedRenamedAndTheRoleDeleted()
+        {
+            Guid session = SignInAdmin();
+            DomainHelper.RegisterDomainsInService(Connector);
+            IDomain roles = DomainHelper.GetDynamicDomains(Connector).GetChildren().Single(d => d.GetName() == "Authentication")
+                .GetChildren().Single(d => d.GetName() == "RolesManagement");
+            Assert.Equal("Authentication.RolesManagement", roles.GetPath());
+            IRight create = roles.GetLocalRights().Single(r => r.GetDetailedName() == Rights.RolesManagement.CreateRole);
+            IRight modify = roles.GetLocalRights().Single(r => r.GetDetailedName() == Rights.RolesManagement.ModifyRole);
+
+            Connector.CreateRole(new CreateRoleInput { CurrentUserSession = session, RoleName = "Auditor", GroupList = new List<Guid>(), RightList = new List<Guid> { create.GetId() } });
+            Guid auditor = Connector.GetAllRoles().RoleList.Single(r => r.RoleName == "Auditor").RoleId;
+            Assert.Equal(new[] { create.GetId() }, RoleRights(session, auditor).Where(p => p.Value).Select(p => p.Key));
+
+            Connector.ChangeRoleRights(new ChangeRoleRightsInput
+            {
+                CurrentUserSession = session,
+                EntityId = auditor,
+                RoleRightsList = new Dictionary<RightContainer, bool>
+                {
+                    { new RightContainer(create.GetId(), create.GetDetailedName(), roles.GetPath()), false },
+                    { new RightContainer(modify.GetId(), modify.GetDetailedName(), roles.GetPath()), true }
+                }
+            });
+            Assert.Equal(new[] { modify.GetId() }, RoleRights(session, auditor).Where(p => p.Value).Select(p => p.Key));
+
+            Connector.ChangeRoleName(new ChangeRoleNameInput { CurrentUserSession = session, EntityId = auditor, RoleNewName = "Reviewer", RoleNewDescription = "Reads only" });
+            Assert.Equal("Reads only", Connector.GetAllRoles().RoleList.Single(r => r.RoleId == auditor && r.RoleName == "Reviewer").Description);
+
+            Connector.DeleteRole(new StandardInput { CurrentUserSession = session, EntityId = auditor });
+            Assert.DoesNotContain(Connector.GetAllRoles().RoleList, r => r.RoleId == auditor);
+            Assert.Throws<FaultException<UserInvalidId>>(() => RoleRights(session, auditor));
+            Gui.Logoff();
+        }
+
+        [Fact]
+        public void GroupTickedForAUserIsTheOnlyOneAssigned()
+        {
+            Guid session = SignInAdmin();
+            Connector.CreateUser(new CreateUserInput { CurrentUserSession = session, UserName = "fritz", UserPassword = "0123456789abcdef0123456789abcdef" });
+            Connector.CreateGroup(new CreateGroupInput { CurrentUserSession = session, GroupName = "Auditors", UserList = new List<Guid>(), RoleList = new List<Guid>() });
+            var fritz = new StandardInput { CurrentUserSession = session, EntityId = Connector.GetAllUsers().Single(u => u.UserName == "fritz").UserId };
+
+            GroupContainer auditors = Connector.GetUserGroups(fritz).UserGroupList.Single(g => g.GroupName == "Auditors");
+            Assert.False(auditors.IsAssigned);
+            auditors.IsAssigned = true;
+            Connector.ChangeUserGroups(new ChangeUserGroupsInput { CurrentUserSession = session, UserId = fritz.EntityId, UserGroupList = new List<GroupContainer> { auditors } });
+
+            Assert.Equal(new[] { "Auditors" }, Connector.GetUserGroups(fritz).UserGroupList.Where(g => g.IsAssigned).Select(g => g.GroupName));
+            Gui.Logoff();
+        }
+    }
+}
