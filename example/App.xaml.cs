@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace Belvatia.MelriRio.Example
+{
+    public partial class App : Application
+    {
+    }
+}
