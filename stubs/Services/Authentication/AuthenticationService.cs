@@ -9,7 +9,7 @@ using Belvatia.MelriRio.Common.Contract.Authentication;
 using Belvatia.MelriRio.Common.Contract.Authentication.FaultInfos;
 using Belvatia.MelriRio.Common.FaultContract;
 
-namespace Belvatia.MelriRio.Stubs.Services
+namespace Belvatia.MelriRio.Stubs.Services.Authentication
 {
     /// <summary>
     /// Holds users, groups, roles, rights and sessions. A user holds the rights of the roles of its

@@ -7,7 +7,7 @@ using Belvatia.MelriRio.Common.Contract.Ems;
 using Belvatia.MelriRio.Common.Contract.Ems.Item;
 using Belvatia.MelriRio.Common.Unit;
 
-namespace Belvatia.MelriRio.Stubs.Services
+namespace Belvatia.MelriRio.Stubs.Services.Ems
 {
     public class EmsService : IEmsService
     {
