@@ -19,7 +19,7 @@ namespace Belvatia.MelriRio.Common.Tests
     {
         private static readonly GuiAuthenticationConnector Gui = GuiAuthenticationConnector.Instance;
 
-        private static AuthenticationConnector Connector
+        internal static AuthenticationConnector Connector
         {
             get { return Gui.GetConnector(); }
         }
@@ -32,7 +32,7 @@ namespace Belvatia.MelriRio.Common.Tests
             }
         }
 
-        private static Guid SignIn(string name, string password)
+        internal static Guid SignIn(string name, string password)
         {
             Gui.LoggedUserData = Gui.Login(new LoginInput { ClientType = ClientType.CustomerApplication, UserName = name, UserHashedPassword = Hash(password) });
             return Gui.LoggedUserData.SessionId;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.ServiceModel;
-using Belvatia.MelriRio.Common.Contract;
 using Belvatia.MelriRio.Common.Contract.Authentication;
 using Belvatia.MelriRio.Common.Contract.Authentication.FaultInfos;
 using Belvatia.MelriRio.Common.Presentation.UserAccess;
@@ -21,14 +20,7 @@ namespace Belvatia.MelriRio.Common.Tests
 
         private static AuthenticationConnector Connector
         {
-            get { return Gui.GetConnector(); }
-        }
-
-        private static Guid SignInAdmin()
-        {
-            // MD5 of "admin", as PasswordBox hashes it.
-            Gui.LoggedUserData = Gui.Login(new LoginInput { ClientType = ClientType.CustomerApplication, UserName = "admin", UserHashedPassword = "21232f297a57a5a743894a0e4a801fc3" });
-            return Gui.LoggedUserData.SessionId;
+            get { return AuthenticationTests.Connector; }
         }
 
         private static Dictionary<Guid, bool> RoleRights(Guid session, Guid role)
@@ -39,7 +31,7 @@ namespace Belvatia.MelriRio.Common.Tests
         [Fact]
         public void RoleRightsFromTheTreeAreReadChangedRenamedAndTheRoleDeleted()
         {
-            Guid session = SignInAdmin();
+            Guid session = AuthenticationTests.SignIn("admin", "admin");
             DomainHelper.RegisterDomainsInService(Connector);
             IDomain roles = DomainHelper.GetDynamicDomains(Connector).GetChildren().Single(d => d.GetName() == "Authentication")
                 .GetChildren().Single(d => d.GetName() == "RolesManagement");
@@ -75,7 +67,7 @@ namespace Belvatia.MelriRio.Common.Tests
         [Fact]
         public void GroupTickedForAUserIsTheOnlyOneAssigned()
         {
-            Guid session = SignInAdmin();
+            Guid session = AuthenticationTests.SignIn("admin", "admin");
             Connector.CreateUser(new CreateUserInput { CurrentUserSession = session, UserName = "fritz", UserPassword = "0123456789abcdef0123456789abcdef" });
             Connector.CreateGroup(new CreateGroupInput { CurrentUserSession = session, GroupName = "Auditors", UserList = new List<Guid>(), RoleList = new List<Guid>() });
             var fritz = new StandardInput { CurrentUserSession = session, EntityId = Connector.GetAllUsers().Single(u => u.UserName == "fritz").UserId };
