@@ -14,8 +14,9 @@ namespace Belvatia.MelriRio.Stubs.Services.Authentication
     /// <summary>
     /// Holds users, groups, roles, rights and sessions. A user holds the rights of the roles of its
     /// groups. It starts with the account admin/admin in the group Administrators, whose role
-    /// Administrator holds every right, names not yet seen included. A right name not yet seen
-    /// becomes known when it is registered or asked for.
+    /// Administrator holds every right, names not yet seen included, until its rights are changed.
+    /// A right name not yet seen becomes known when it is registered or asked for. It refuses the
+    /// sign-in of a locked or expired account, and an empty or taken user, group or role name.
     /// </summary>
     public class AuthenticationService : IAuthenticationService
     {
@@ -79,6 +80,8 @@ namespace Belvatia.MelriRio.Stubs.Services.Authentication
                 User user = users.FirstOrDefault(u => u.Name == input.UserName);
                 if (user == null || user.IsLocked)
                     throw new FaultException<UserInvalidLogin>(new UserInvalidLogin(), user == null ? "Unknown user name." : "The user is locked.");
+                if (user.ActiveTo < DateTime.UtcNow)
+                    throw new FaultException<UserInvalidLogin>(new UserInvalidLogin(), "The account has expired.");
                 if (user.Password != input.UserHashedPassword)
                     throw new FaultException<UserInvalidPassword>(new UserInvalidPassword(), "Wrong password.");
                 var data = new LoggedUserData { SessionId = Guid.NewGuid(), UserId = user.Id, UserName = user.Name, ActiveTo = user.ActiveTo };
@@ -255,6 +258,7 @@ namespace Belvatia.MelriRio.Stubs.Services.Authentication
             lock (sync)
             {
                 CheckSession(input.CurrentUserSession);
+                CheckName(groups, null, input.GroupName, "The group name is empty or taken.");
                 var group = new Group { Name = input.GroupName };
                 group.Users.UnionWith(input.UserList.Select(id => Find(users, input.CurrentUserSession, id)));
                 group.Roles.UnionWith(input.RoleList.Select(id => Find(roles, input.CurrentUserSession, id)));
@@ -275,6 +279,7 @@ namespace Belvatia.MelriRio.Stubs.Services.Authentication
             lock (sync)
             {
                 Group group = Find(groups, input);
+                CheckName(groups, group, input.GroupNewName, "The group name is empty or taken.");
                 group.Name = input.GroupNewName;
                 group.Description = input.GroupNewDescription;
             }
@@ -328,6 +333,7 @@ namespace Belvatia.MelriRio.Stubs.Services.Authentication
             lock (sync)
             {
                 CheckSession(input.CurrentUserSession);
+                CheckName(roles, null, input.RoleName, "The role name is empty or taken.");
                 var role = new Role { Name = input.RoleName };
                 role.Rights.UnionWith(input.RightList.Select(id => FindRight(input.CurrentUserSession, id)));
                 foreach (Guid id in input.GroupList)
@@ -352,6 +358,7 @@ namespace Belvatia.MelriRio.Stubs.Services.Authentication
             lock (sync)
             {
                 Role role = Find(roles, input);
+                CheckName(roles, role, input.RoleNewName, "The role name is empty or taken.");
                 role.Name = input.RoleNewName;
                 role.Description = input.RoleNewDescription;
             }
@@ -371,6 +378,12 @@ namespace Belvatia.MelriRio.Stubs.Services.Authentication
             lock (sync)
             {
                 Role role = Find(roles, input);
+                // A role that holds every right keeps the rights known now, with the change applied.
+                if (role.HoldsEveryRight && input.RoleRightsList.Count > 0)
+                {
+                    role.Rights.UnionWith(rights);
+                    role.HoldsEveryRight = false;
+                }
                 foreach (KeyValuePair<RightContainer, bool> pair in input.RoleRightsList)
                 {
                     RightContainer right = FindRight(input.CurrentUserSession, pair.Key.RightId);
@@ -426,6 +439,15 @@ namespace Belvatia.MelriRio.Stubs.Services.Authentication
                 rights.Add(right);
             }
             return right;
+        }
+
+        /// <summary>
+        /// Refuses an empty name, or one that an item other than the renamed one already has.
+        /// </summary>
+        private static void CheckName<T>(List<T> items, T renamed, string name, string reason) where T : Entity
+        {
+            if (String.IsNullOrEmpty(name) || items.Any(i => i != renamed && i.Name == name))
+                throw new FaultException<UserInvalidLogin>(new UserInvalidLogin(), reason);
         }
 
         private static string CheckPassword(string hash)
