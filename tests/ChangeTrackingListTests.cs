@@ -31,6 +31,10 @@ namespace Belvatia.MelriRio.Common.Tests
             Assert.True(list.HasChanges);
             Assert.Equal(new[] { "a" }, list.DeletedItems.ToArray());
             Assert.Equal(new[] { "b", "a" }, list.GetAllItems().ToArray());
+
+            list.RejectChanges();
+
+            Assert.False(list.HasChanges);
         }
     }
 }

@@ -5,6 +5,7 @@ using System.ServiceModel;
 using Belvatia.MelriRio.Common.Contract.Authentication;
 using Belvatia.MelriRio.Common.Contract.Authentication.FaultInfos;
 using Belvatia.MelriRio.Common.Presentation.UserAccess;
+using Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ViewModel;
 using Belvatia.MelriRio.Common.Security.Domains;
 using Xunit;
 using Rights = Belvatia.MelriRio.Common.Security.Domains.DomainHelper.Domains.Authentication;
@@ -28,13 +29,18 @@ namespace Belvatia.MelriRio.Common.Tests
             return Connector.GetRoleRights(new StandardInput { CurrentUserSession = session, EntityId = role }).RoleRightCollection.ToDictionary(p => p.Key.RightId, p => p.Value);
         }
 
+        private static IDomain RolesManagementDomain()
+        {
+            DomainHelper.RegisterDomainsInService(Connector);
+            return DomainHelper.GetDynamicDomains(Connector).GetChildren().Single(d => d.GetName() == "Authentication")
+                .GetChildren().Single(d => d.GetName() == "RolesManagement");
+        }
+
         [Fact]
         public void RoleRightsFromTheTreeAreReadChangedRenamedAndTheRoleDeleted()
         {
             Guid session = AuthenticationTests.SignIn("admin", "admin");
-            DomainHelper.RegisterDomainsInService(Connector);
-            IDomain roles = DomainHelper.GetDynamicDomains(Connector).GetChildren().Single(d => d.GetName() == "Authentication")
-                .GetChildren().Single(d => d.GetName() == "RolesManagement");
+            IDomain roles = RolesManagementDomain();
             Assert.Equal("Authentication.RolesManagement", roles.GetPath());
             IRight create = roles.GetLocalRights().Single(r => r.GetDetailedName() == Rights.RolesManagement.CreateRole);
             IRight modify = roles.GetLocalRights().Single(r => r.GetDetailedName() == Rights.RolesManagement.ModifyRole);
@@ -62,6 +68,20 @@ namespace Belvatia.MelriRio.Common.Tests
             Assert.DoesNotContain(Connector.GetAllRoles().RoleList, r => r.RoleId == auditor);
             Assert.Throws<FaultException<UserInvalidId>>(() => RoleRights(session, auditor));
             Gui.Logoff();
+        }
+
+        [Fact]
+        public void TickingAndUntickingADomainMarksOnlyTheRightsWhoseTickChanged()
+        {
+            IDomain roles = RolesManagementDomain();
+            Guid create = roles.GetLocalRights().Single(r => r.GetDetailedName() == Rights.RolesManagement.CreateRole).GetId();
+            var domain = new DomainsViewModel(roles) { CheckedRightsId = new List<Guid> { create } };
+            domain.UpdateRootCheckedState();
+
+            domain.IsChecked = true;
+            domain.IsChecked = false;
+
+            Assert.Equal(new[] { create }, domain.AllRights.Where(r => r.IsDifferentFromOriginal).Select(r => r.Id));
         }
 
         [Fact]

@@ -92,6 +92,7 @@ namespace Belvatia.MelriRio.Common.Presentation.Components
         public void RejectChanges()
         {
             changes.Clear();
+            HasChanges = changes.Count > 0;
         }
 
         #endregion //IChangeTrackingList

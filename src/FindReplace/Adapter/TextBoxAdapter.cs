@@ -40,6 +40,7 @@ namespace Belvatia.MelriRio.Common.Presentation.FindReplace.Adapter
         public void Select(int start, int length)
         {
             editor.Select(start, length);
+            editor.ScrollToLine(editor.GetLineIndexFromCharacterIndex(start));
         }
 
         public void Replace(int start, int length, string replaceWith)

@@ -40,6 +40,8 @@ namespace Belvatia.MelriRio.Common.Presentation.FindReplace.Adapter
         public void Select(int start, int length)
         {
             editor.Select(start, length);
+            // TextEditor counts lines from 1.
+            editor.ScrollToLine(editor.Text.Substring(0, start).Split('\n').Length);
         }
 
         public void Replace(int start, int length, string replaceWith)

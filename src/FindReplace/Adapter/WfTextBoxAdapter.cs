@@ -41,6 +41,7 @@ namespace Belvatia.MelriRio.Common.Presentation.FindReplace.Adapter
         public void Select(int start, int length)
         {
             editor.Select(start, length);
+            editor.ScrollToCaret();
         }
 
         public void Replace(int start, int length, string replaceWith)

@@ -285,7 +285,7 @@ namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ViewModel
         {
             if (isRightChecked.HasValue && this.AllRights != null)
             {
-                foreach (var right in this.AllRights)
+                foreach (var right in this.AllRights.Where(right => right.IsChecked != isRightChecked.Value))
                 {
                     right.IsChecked = isRightChecked.Value;
                     right.IsDifferentFromOriginal = !right.IsDifferentFromOriginal;

@@ -622,7 +622,11 @@ namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ViewModel
         /// <param name="exp">The exp.</param>
         private void AddError<T>(System.Linq.Expressions.Expression<Func<T>> exp)
         {
-            errors.Add(GetPropertyName(exp));
+            var propertyName = GetPropertyName(exp);
+            if (!errors.Contains(propertyName))
+            {
+                errors.Add(propertyName);
+            }
         }
         
         /// <summary>
