@@ -1,5 +1,4 @@
 namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.View {
-    using System;
     using System.Windows;
     using System.Windows.Controls;
     using Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.Common;
@@ -15,8 +14,7 @@ namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.View {
         {
             this.InitializeComponent();
             var viewModel = new LoginUserViewModel();
-            // The view model asks from a timer's pool thread, so the close is raised on this view's dispatcher.
-            viewModel.RequestClose += () => Dispatcher.BeginInvoke(new Action(this.Close));
+            viewModel.RequestClose += this.Close;
             DataContext = viewModel;
         }
 

@@ -1,8 +1,8 @@
 using System;
 using System.ServiceModel;
-using System.Timers;
 using System.Windows;
 using System.Windows.Input;
+using System.Windows.Threading;
 using Belvatia.MelriRio.Common.Contract.Authentication;
 using Belvatia.MelriRio.Common.AppConfig;
 using Belvatia.MelriRio.Common.Contract;
@@ -25,7 +25,7 @@ namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ViewModel
     {
         #region Fields
 
-        private Timer timer;
+        private DispatcherTimer timer;
 
         #endregion
 
@@ -305,9 +305,13 @@ namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ViewModel
             int showTimeMilliseconds = AppConfigReader.ReadInt(AppConfigReader.ShowtimeMilliseconds,1500);
             if (showTimeMilliseconds > 0)
             {
-                timer = new Timer();
-                timer.Elapsed += TimerElapsed;
-                timer.Interval = showTimeMilliseconds;
+                if (timer != null)
+                {
+                    timer.Stop();
+                }
+                timer = new DispatcherTimer();
+                timer.Tick += TimerElapsed;
+                timer.Interval = TimeSpan.FromMilliseconds(showTimeMilliseconds);
                 timer.Start();
                 return;
             }
@@ -316,15 +320,14 @@ namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ViewModel
         }
 
         /// <summary>
-        /// Handles the Elapsed event of the Timer control.
+        /// Handles the Tick event of the timer.
         /// </summary>
         /// <param name="sender">The source of the event.</param>
-        /// <param name="e">The <see cref="System.Timers.ElapsedEventArgs"/> instance containing the event data.</param>
-        private void TimerElapsed(object sender, ElapsedEventArgs e)
+        /// <param name="e">The <see cref="System.EventArgs"/> instance containing the event data.</param>
+        private void TimerElapsed(object sender, EventArgs e)
         {
-            ((Timer)sender).Stop();
-            ((Timer)sender).Dispose();
-            // This runs on a thread-pool thread; LoginUser raises its own RequestClose on its dispatcher.
+            ((DispatcherTimer)sender).Stop();
+            // A DispatcherTimer ticks on the UI thread, so the reset and RequestClose run there.
             ResetViewModel();
             Close();
         }
