@@ -3,9 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Collections.ObjectModel;
 using System.Linq.Expressions;
-using System.Timers;
 using System.Windows;
 using System.Windows.Data;
+using System.Windows.Threading;
 using Belvatia.MelriRio.Common.AppConfig;
 using Belvatia.MelriRio.Common.Contract.Authentication;
 using Belvatia.MelriRio.Common.Contract.Authentication.FaultInfos;
@@ -33,11 +33,12 @@ namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ViewModel
         private GenericCommand groupChanged;
         private GenericCommand saveGroupsForUser;
         /// <summary>
-        /// Holds the groups toggled since the last successful save. Toggling a group twice removes
-        /// it again, so only groups toggled an odd number of times are sent as UserGroupList.
+        /// Holds the groups toggled since the last successful save or change of user. Toggling a
+        /// group twice removes it again, so only groups toggled an odd number of times are sent as
+        /// UserGroupList.
         /// </summary>
         private List<GroupContainer> changedGroups = new List<GroupContainer>();
-        private Timer timer;
+        private DispatcherTimer timer;
         private Visibility errorVisibility = Visibility.Collapsed;
         private Visibility successVisibility = Visibility.Collapsed;
 
@@ -190,6 +191,11 @@ namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ViewModel
 
         private void ResetViewModel()
         {
+            // A timer left from an earlier success would hide a newer message.
+            if (timer != null)
+            {
+                timer.Stop();
+            }
             ErrorVisibility = Visibility.Collapsed;
             SuccessVisibility = Visibility.Collapsed;
         }
@@ -205,11 +211,14 @@ namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ViewModel
             var feedbackShowtime = AppConfigReader.ReadInt(AppConfigReader.ShowtimeMilliseconds, 1500);
             if (feedbackShowtime > 0)
             {
-                // System.Timers.Timer raises Elapsed on a thread-pool thread, so TimerElapsed and
-                // its ResetViewModel run off the UI thread.
-                timer = new Timer();
-                timer.Elapsed += TimerElapsed;
-                timer.Interval = feedbackShowtime;
+                // An earlier timer is stopped, so it does not hide this message early.
+                if (timer != null)
+                {
+                    timer.Stop();
+                }
+                timer = new DispatcherTimer();
+                timer.Tick += TimerElapsed;
+                timer.Interval = TimeSpan.FromMilliseconds(feedbackShowtime);
                 timer.Start();
             }
 
@@ -219,13 +228,12 @@ namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ViewModel
         }
 
         /// <summary>
-        /// The timer is stopped and disposed on its first tick, so each success hides the messages
-        /// once.
+        /// The timer is stopped on its first tick, so each success hides the messages once. It
+        /// ticks on the UI thread.
         /// </summary>
-        private void TimerElapsed(object sender, ElapsedEventArgs e)
+        private void TimerElapsed(object sender, EventArgs e)
         {
-            ((Timer)sender).Stop();
-            ((Timer)sender).Dispose();
+            ((DispatcherTimer)sender).Stop();
             ResetViewModel();
         }
         #endregion
@@ -265,8 +273,10 @@ namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ViewModel
             set
             {
                 selectedUser = value;
-                // Changing the user clears any shown outcome, then loads that user's groups.
+                // Changing the user clears any shown outcome and the groups toggled so far, then
+                // loads that user's groups.
                 ResetViewModel();
+                changedGroups = new List<GroupContainer>();
 
                 OnPropertyChanged(() => SelectedUser);
                 GetUserGroups();

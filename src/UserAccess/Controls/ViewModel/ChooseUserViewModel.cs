@@ -4,6 +4,7 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Linq;
 using Belvatia.MelriRio.Common.Contract.Authentication;
+using Belvatia.MelriRio.Common.Logging;
 using Belvatia.MelriRio.Common.Presentation.ViewModel;
 
 namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ViewModel
@@ -81,8 +82,8 @@ namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ViewModel
         /// </summary>
         public void UpdateAllUsers()
         {
-            // The flag is set on the worker thread and cleared in the completion handler. Any call
-            // made in between returns without starting another fetch.
+            // The flag is set here, before the worker starts, and cleared in the completion handler.
+            // Any call made in between returns without starting another fetch.
             if (areUsersUpdating)
             {
                 return;
@@ -92,6 +93,7 @@ namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ViewModel
             BackgroundWorker bgWorker = new BackgroundWorker();
             bgWorker.DoWork += BgWorkerDoWork;
             bgWorker.RunWorkerCompleted += BgWorkerRunWorkerCompleted;
+            areUsersUpdating = true;
             bgWorker.RunWorkerAsync();
         }
 
@@ -104,8 +106,6 @@ namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ViewModel
         /// <param name="e">The <see cref="System.ComponentModel.DoWorkEventArgs"/> instance containing the event data.</param>
         private void BgWorkerDoWork(object sender, DoWorkEventArgs e)
         {
-            areUsersUpdating = true;
-
             // This runs on the worker thread. It must not touch allUsers, which is bound to the
             // UI. The result is applied only in the completion handler.
             allUsersOutput = GuiAuthenticationConnector.Instance.GetConnector().GetAllUsers();
@@ -120,8 +120,15 @@ namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ViewModel
         {
             ((BackgroundWorker)sender).Dispose();
 
-            // A null result from the service leaves the list unchanged. The flag is still cleared,
-            // so a later read can try again.
+            // A failed fetch is logged and, like a null result from the service, leaves the list
+            // unchanged. The flag is still cleared, so a later read can try again.
+            if (e.Error != null)
+            {
+                LoggerHost.Log.Error(e.Error.ToString());
+                areUsersUpdating = false;
+                return;
+            }
+
             if (allUsersOutput == null)
             {
                 areUsersUpdating = false;
@@ -143,15 +150,14 @@ namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ViewModel
             #region Add new Users or update ui
 
             // Add new users or update the existing ones --> To update the User ComboBox
-            // New users are sorted by name so add the user if there is no one with same username
+            // Add the user if there is no one with the same UserId
             // Add new users
             // Update existing ones
             foreach (var user in allUsersOutput)
             {
-                // Users are added when their UserName is new, but matched by UserId when updated.
-                // Single needs exactly one existing entry with that UserId; none or several
-                // throws.
-                if (!allUsers.Any(u => u.UserName == user.UserName))
+                // Users are added when their UserId is new and otherwise matched by UserId, so a
+                // renamed user is updated in place.
+                if (!allUsers.Any(u => u.UserId == user.UserId))
                 {
                     allUsers.Add(user);
                 }
