@@ -1,8 +1,8 @@
 using System;
 using System.ServiceModel;
-using System.Timers;
 using System.Windows;
 using System.Windows.Data;
+using System.Windows.Threading;
 using Belvatia.MelriRio.Common.AppConfig;
 using Belvatia.MelriRio.Common.Contract.Authentication;
 using Belvatia.MelriRio.Common.Contract.Authentication.FaultInfos;
@@ -22,7 +22,7 @@ namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ViewModel
     /// </summary>
     public class CreateUserViewModel : BasePropertyChanged, IRefreshableViewModel
     {
-        private Timer timer;
+        private DispatcherTimer timer;
         private GenericCommand createUserCommand;
 
         private Visibility createSuccessVisibility = Visibility.Collapsed;
@@ -331,6 +331,11 @@ namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ViewModel
 
         private void ResetViewModel()
         {
+            // A timer left from an earlier success would hide a newer message.
+            if (timer != null)
+            {
+                timer.Stop();
+            }
             LoginErrorVisibility = Visibility.Collapsed;
             PasswordErrorVisibility = Visibility.Collapsed;
             RepeatPasswordErrorVisibility = Visibility.Collapsed;
@@ -350,22 +355,25 @@ namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ViewModel
             var showtimeMs = AppConfigReader.ReadInt(AppConfigReader.ShowtimeMilliseconds, 1500);
             if (showtimeMs > 0)
             {
-                // A new timer is made for each success. An earlier timer that is still running
-                // fires on its own and disposes itself.
-                timer = new Timer();
-                timer.Elapsed += TimerElapsed;
-                timer.Interval = showtimeMs;
+                // A new timer is made for each success. An earlier timer that is still running is
+                // stopped, so it does not hide this message early.
+                if (timer != null)
+                {
+                    timer.Stop();
+                }
+                timer = new DispatcherTimer();
+                timer.Tick += TimerElapsed;
+                timer.Interval = TimeSpan.FromMilliseconds(showtimeMs);
                 timer.Start();
             }
         }
 
         /// <summary>
-        /// Elapsed is raised on a thread-pool thread, so ResetViewModel runs off the UI thread.
+        /// Tick is raised on the UI thread, so ResetViewModel runs there.
         /// </summary>
-        private void TimerElapsed(object sender, ElapsedEventArgs e)
+        private void TimerElapsed(object sender, EventArgs e)
         {
-            ((Timer)sender).Stop();
-            ((Timer)sender).Dispose();
+            ((DispatcherTimer)sender).Stop();
             ResetViewModel();
         }
 

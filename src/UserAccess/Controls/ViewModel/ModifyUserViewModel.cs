@@ -3,11 +3,11 @@
 using System;
 using System.Linq.Expressions;
 using System.ServiceModel;
-using System.Timers;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Input;
+using System.Windows.Threading;
 using Belvatia.MelriRio.Common.AppConfig;
 using Belvatia.MelriRio.Common.Contract.Authentication;
 using Belvatia.MelriRio.Common.Contract.Authentication.FaultInfos;
@@ -58,7 +58,7 @@ namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ViewModel {
     private Boolean canBlockUserExecute;
     private Boolean isUserBlocked;
     private UserContainer login;
-    private Timer timer;
+    private DispatcherTimer timer;
     private Boolean userActiveToEnabled;
     private Visibility errorVisibility = Visibility.Collapsed;
     private String newPassword = String.Empty;
@@ -491,14 +491,17 @@ namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ViewModel {
       RepeatNewPassword = String.Empty;
 
       // Duration comes from configuration and defaults to 1500 ms. Zero or less starts no timer,
-      // so the message stays until the next reset. Each success creates a new timer and overwrites
-      // the field.
+      // so the message stays until the next reset. Each success stops the earlier timer and
+      // starts a new one.
       Int32 time = AppConfigReader.ReadInt(AppConfigReader.ShowtimeMilliseconds, 1500);
 
       if (time > 0) {
-        timer = new Timer();
-        timer.Elapsed += TimerElapsed;
-        timer.Interval = time;
+        if (timer != null) {
+          timer.Stop();
+        }
+        timer = new DispatcherTimer();
+        timer.Tick += TimerElapsed;
+        timer.Interval = TimeSpan.FromMilliseconds(time);
         timer.Start();
       }
     }
@@ -514,9 +517,12 @@ namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ViewModel {
       Int32 time = AppConfigReader.ReadInt(AppConfigReader.ShowtimeMilliseconds, 1500);
 
       if (time > 0) {
-        timer = new Timer();
-        timer.Elapsed += TimerElapsed;
-        timer.Interval = time;
+        if (timer != null) {
+          timer.Stop();
+        }
+        timer = new DispatcherTimer();
+        timer.Tick += TimerElapsed;
+        timer.Interval = TimeSpan.FromMilliseconds(time);
         timer.Start();
       }
     }
@@ -528,9 +534,12 @@ namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ViewModel {
       Int32 time = AppConfigReader.ReadInt(AppConfigReader.ShowtimeMilliseconds, 1500);
 
       if (time > 0) {
-        timer = new Timer();
-        timer.Elapsed += TimerElapsed;
-        timer.Interval = time;
+        if (timer != null) {
+          timer.Stop();
+        }
+        timer = new DispatcherTimer();
+        timer.Tick += TimerElapsed;
+        timer.Interval = TimeSpan.FromMilliseconds(time);
         timer.Start();
       }
     }
@@ -541,9 +550,12 @@ namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ViewModel {
       Int32 time = AppConfigReader.ReadInt(AppConfigReader.ShowtimeMilliseconds, 1500);
 
       if (time > 0) {
-        timer = new Timer();
-        timer.Elapsed += TimerElapsed;
-        timer.Interval = time;
+        if (timer != null) {
+          timer.Stop();
+        }
+        timer = new DispatcherTimer();
+        timer.Tick += TimerElapsed;
+        timer.Interval = TimeSpan.FromMilliseconds(time);
         timer.Start();
       }
     }
@@ -558,16 +570,19 @@ namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ViewModel {
     }
 
     /// <summary>
-    /// System.Timers.Timer repeats by default. Stopping and disposing it here makes it fire once.
-    /// The event runs on a thread-pool thread.
+    /// A DispatcherTimer repeats until stopped. Stopping it here makes it fire once. The event
+    /// runs on the UI thread.
     /// </summary>
-    private void TimerElapsed(Object sender, ElapsedEventArgs e) {
-      ((Timer)sender).Stop();
-      ((Timer)sender).Dispose();
+    private void TimerElapsed(Object sender, EventArgs e) {
+      ((DispatcherTimer)sender).Stop();
       ResetViewModel();
     }
 
     private void ResetViewModel() {
+      // A timer left from an earlier success would hide a newer message.
+      if (timer != null) {
+        timer.Stop();
+      }
       RepeatNewPasswordErrorVisibility = Visibility.Collapsed;
       NewPasswordErrorVisibility = Visibility.Collapsed;
       ErrorVisibility = Visibility.Collapsed;

@@ -3,10 +3,10 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Globalization;
 using System.Text.RegularExpressions;
-using System.Timers;
 using System.Windows;
 using System.Windows.Data;
 using System.Windows.Input;
+using System.Windows.Threading;
 using Belvatia.MelriRio.Common.Contract;
 using Belvatia.MelriRio.Common.Contract.Authentication;
 using Belvatia.MelriRio.Common.AppConfig;
@@ -64,7 +64,7 @@ namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ViewModel
         private Visibility logoutIdleTimeErrorVisibility = Visibility.Collapsed;
         private UserContainer login;
         private Visibility successVisibility = Visibility.Collapsed;
-        private Timer timer;
+        private DispatcherTimer timer;
         private Visibility websiteErrorVisibility = Visibility.Collapsed;
         private PersonalData personalData;
         private GenericCommand saveUserPersonalDataCommand;
@@ -558,11 +558,14 @@ namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ViewModel
             int showTimeMilliseconds = AppConfigReader.ReadInt(AppConfigReader.ShowtimeMilliseconds, 1500);
             if (showTimeMilliseconds > 0)
             {
-                // Elapsed fires on a thread-pool thread, so ResetViewModel raises its change
-                // notifications from that thread.
-                timer = new Timer();
-                timer.Elapsed += TimerElapsed;
-                timer.Interval = showTimeMilliseconds;
+                // An earlier timer is stopped, so it does not hide this message early.
+                if (timer != null)
+                {
+                    timer.Stop();
+                }
+                timer = new DispatcherTimer();
+                timer.Tick += TimerElapsed;
+                timer.Interval = TimeSpan.FromMilliseconds(showTimeMilliseconds);
                 timer.Start();
             }
             // Reported whether or not the timer runs.
@@ -570,14 +573,13 @@ namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ViewModel
         }
 
         /// <summary>
-        /// Handles the Elapsed event of the Timer control.
+        /// Handles the Tick event of the timer, on the UI thread.
         /// </summary>
         /// <param name="sender">The source of the event.</param>
-        /// <param name="e">The <see cref="System.Timers.ElapsedEventArgs"/> instance containing the event data.</param>
-        private void TimerElapsed(object sender, ElapsedEventArgs e)
+        /// <param name="e">The <see cref="System.EventArgs"/> instance containing the event data.</param>
+        private void TimerElapsed(object sender, EventArgs e)
         {
-            ((Timer)sender).Stop();
-            ((Timer)sender).Dispose();
+            ((DispatcherTimer)sender).Stop();
             ResetViewModel();
         }
 
@@ -586,6 +588,11 @@ namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ViewModel
         /// </summary>
         private void ResetViewModel()
         {
+            // A timer left from an earlier success would hide a newer message.
+            if (timer != null)
+            {
+                timer.Stop();
+            }
             ErrorVisibility = Visibility.Collapsed;
             SuccessVisibility = Visibility.Collapsed;
         }

@@ -93,6 +93,8 @@ namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ViewModel
             BackgroundWorker worker = new BackgroundWorker();
             worker.DoWork += BgWorkerDoWork;
             worker.RunWorkerCompleted += BgWorkerRunWorkerCompleted;
+            // this is important, to ensure this method is not called again, whilst we still receiving the users
+            areUsersUpdating = true;
             worker.RunWorkerAsync();
         }
 
@@ -102,8 +104,6 @@ namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ViewModel
         /// </summary>
         private void BgWorkerDoWork(object sender, DoWorkEventArgs e)
         {
-            // this is important, to ensure this method is not called again, whilst we still receiving the users
-            areUsersUpdating = true;
             // receive the users
             allUsersOutput = GuiAuthenticationConnector.Instance.GetConnector().GetAllUsers();
         }
@@ -116,6 +116,14 @@ namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ViewModel
         {
             ((BackgroundWorker)sender).Dispose();
             // if something goes wrong, update failed
+            if (e.Error != null)
+            {
+                // A failed fetch is shown and leaves the current list as it is.
+                areUsersUpdating = false;
+                ShowError(e.Error.Message);
+                return;
+            }
+
             if (allUsersOutput == null)
             {
                 // A null result leaves the current list as it is. The flag is cleared so a later
@@ -205,8 +213,9 @@ namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ViewModel
                 if(SelectedUser!=null)
                 {
                     // The reset runs through the delegate's BeginInvoke, so the setter returns
-                    // before the row has finished resetting.
-                    ResetDelegate resetDelegate = () => SelectedUser.ResetViewModel();
+                    // before the row has finished resetting. It resets the row given here, even
+                    // when the selection has changed by then.
+                    ResetDelegate resetDelegate = () => value.ResetViewModel();
                     resetDelegate.BeginInvoke(null, null);
                 }
             }
