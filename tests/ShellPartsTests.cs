@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using Belvatia.MelriRio.Common.Presentation.AttachedCommandBehaviour;
+using Belvatia.MelriRio.Common.Presentation.Diagnostics.TraceListener;
 using Belvatia.MelriRio.Common.Presentation.Dialog.Messenger;
 using Belvatia.MelriRio.Common.Presentation.Explorer.ItemsImporter;
 using Xunit;
@@ -31,6 +33,21 @@ namespace Belvatia.MelriRio.Common.Tests
         }
     }
 
+    public class TextSink : ITraceTextSink
+    {
+        public readonly List<string> Lines = new List<string>();
+
+        public void Event(string msg, TraceEventType eventType)
+        {
+            Lines.Add(eventType + ":" + msg);
+        }
+
+        public void Fail(string msg)
+        {
+            Lines.Add("Fail:" + msg);
+        }
+    }
+
     public class ShellPartsTests
     {
         [Fact]
@@ -52,6 +69,22 @@ namespace Belvatia.MelriRio.Common.Tests
             Assert.Equal(new object[] { "yes2" }, received);
             Assert.Throws<KeyNotFoundException>(() => messenger.PassData(new AnswerDialog(), "late"));
             Assert.Throws<ArgumentException>(() => messenger.ShowDialog(typeof(PluginPage)));
+        }
+
+        [Fact]
+        public void TraceTextSourceHandsTheMessageOnWithItsEventType()
+        {
+            var sink = new TextSink();
+            var source = (TraceListener)Activator.CreateInstance(
+                typeof(ITraceTextSink).Assembly.GetType("Belvatia.MelriRio.Common.Presentation.Diagnostics.TraceListener.TraceTextSource"), sink);
+
+            source.TraceEvent(new TraceEventCache(), "app", TraceEventType.Error, 1, "disk full");
+            source.TraceEvent(new TraceEventCache(), "app", TraceEventType.Warning, 2, "{0} left", 3);
+            source.WriteLine("plain");
+
+            Assert.Equal(
+                new[] { "Error:app Error: 1 : ", "Error:disk full\n", "Warning:app Warning: 2 : ", "Warning:3 left\n", "Information:plain\n" },
+                sink.Lines);
         }
 
         [Fact]

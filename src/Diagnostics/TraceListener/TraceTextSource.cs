@@ -5,8 +5,8 @@ using Belvatia.MelriRio.Common.Presentation.Diagnostics.TraceListener;
 namespace Belvatia.MelriRio.Common.Presentation.Diagnostics.TraceListener
 {
     /// <summary>
-    /// Forwards trace output to an ITraceTextSink. Fail and TraceEvent only set state that the next
-    /// Write consumes and then resets.
+    /// Forwards trace output to an ITraceTextSink. Fail sets state that the next Write consumes and
+    /// then resets; TraceEvent sets the event type for all of its writes, header and message.
     /// </summary>
     internal class TraceTextSource : System.Diagnostics.TraceListener
     {
@@ -36,10 +36,20 @@ namespace Belvatia.MelriRio.Common.Presentation.Diagnostics.TraceListener
 
         public override void TraceEvent(TraceEventCache eventCache, string source, TraceEventType eventType, int id, string message)
         {
-            // Remembered so that the next Write reports this type instead of Information.
+            // Remembered so that the header and the message both report this type instead of
+            // Information.
             this.eventType = eventType;
             base.TraceEvent(eventCache, source, eventType, id, message);
+            this.eventType = System.Diagnostics.TraceEventType.Information;
         }
+
+        public override void TraceEvent(TraceEventCache eventCache, string source, TraceEventType eventType, int id, string format, params object[] args)
+        {
+            this.eventType = eventType;
+            base.TraceEvent(eventCache, source, eventType, id, format, args);
+            this.eventType = System.Diagnostics.TraceEventType.Information;
+        }
+
         public override void Write(string message)
         {
             if (this.IndentLevel > 0)
@@ -57,9 +67,8 @@ namespace Belvatia.MelriRio.Common.Presentation.Diagnostics.TraceListener
                 Sink.Event(message, eventType);
             }
 
-            // Reset after every Write, so a fail flag or event type applies to one message only.
+            // Reset after every Write, so a fail flag applies to one message only.
             fail = false;
-            eventType = System.Diagnostics.TraceEventType.Information;
         }
 
         public override void WriteLine(string message)
