@@ -1,5 +1,5 @@
 using System;
-using System.Collections.Generic;
+using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Input;
 
@@ -30,9 +30,10 @@ namespace Belvatia.MelriRio.Common.Presentation.AttachedProperties
 
         /// <summary>
         /// Keys are anchors and values are the elements to resize. An anchor is registered only
-        /// once, so later values for the same anchor are ignored.
+        /// once, so later values for the same anchor are ignored. The keys are held weakly, so a
+        /// closed view's anchors and elements can be collected.
         /// </summary>
-        private readonly Dictionary<FrameworkElement, FrameworkElement> controlsToResize = new Dictionary<FrameworkElement, FrameworkElement>();
+        private readonly ConditionalWeakTable<FrameworkElement, FrameworkElement> controlsToResize = new ConditionalWeakTable<FrameworkElement, FrameworkElement>();
         private FrameworkElement anchor;
         private FrameworkElement controlToResize;
 
@@ -95,7 +96,7 @@ namespace Belvatia.MelriRio.Common.Presentation.AttachedProperties
             if (sender is FrameworkElement)
             {
                 anchor = sender as FrameworkElement;
-                controlToResize = controlsToResize[anchor]; // what should be resized
+                controlsToResize.TryGetValue(anchor, out controlToResize); // what should be resized
 
 
                 initialWidth = controlToResize.ActualWidth;
@@ -106,8 +107,7 @@ namespace Belvatia.MelriRio.Common.Presentation.AttachedProperties
                 minimalWidht = anchor.ActualWidth * 2;
                 minimalHeight = anchor.ActualHeight * 2;
 
-                // The window is taken from the first element ever resized and reused for all later
-                // drags.
+                // The window of the element being resized, looked up again for each drag.
                 GetTopWindow(controlToResize);
 
                 // Relative to the window root, the same reference used in the move handler, so
@@ -161,7 +161,8 @@ namespace Belvatia.MelriRio.Common.Presentation.AttachedProperties
 
         private void AddResizeableControl(FrameworkElement anchor, FrameworkElement elementToResize)
         {
-            if (!controlsToResize.ContainsKey(anchor))
+            FrameworkElement registered;
+            if (!controlsToResize.TryGetValue(anchor, out registered))
             {
                 controlsToResize.Add(anchor, elementToResize);
                 anchor.PreviewMouseLeftButtonDown += ElementMouseLeftButtonDown;
@@ -180,15 +181,13 @@ namespace Belvatia.MelriRio.Common.Presentation.AttachedProperties
                 controlToResize = null;
                 topWindow.MouseMove -= TopWindowOnMouseMove;
                 topWindow.PreviewMouseLeftButtonUp -= TopWindowMouseLeftButtonUp;
+                topWindow = null;
             }
         }
 
         private void GetTopWindow(FrameworkElement element)
         {
-            if (topWindow == null)
-            {
-                topWindow = Window.GetWindow(element);
-            }
+            topWindow = Window.GetWindow(element);
         }
         #endregion
         #endregion

@@ -1,5 +1,5 @@
 using System;
-using System.Collections.Generic;
+using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Media;
@@ -19,10 +19,11 @@ namespace Belvatia.MelriRio.Common.Presentation.AttachedProperties
 
         /// <summary>
         /// Both maps are keyed by anchor. The first value registered for an anchor wins, and later
-        /// values are ignored.
+        /// values are ignored. The keys are held weakly, so a closed view's anchors, controls and
+        /// transforms can be collected.
         /// </summary>
-        private readonly Dictionary<FrameworkElement, FrameworkElement> controlsToRotate = new Dictionary<FrameworkElement, FrameworkElement>();
-        private readonly Dictionary<FrameworkElement, RotateTransform> rotateTransforms = new Dictionary<FrameworkElement, RotateTransform>();
+        private readonly ConditionalWeakTable<FrameworkElement, FrameworkElement> controlsToRotate = new ConditionalWeakTable<FrameworkElement, FrameworkElement>();
+        private readonly ConditionalWeakTable<FrameworkElement, RotateTransform> rotateTransforms = new ConditionalWeakTable<FrameworkElement, RotateTransform>();
 
         private Point centerPoint;
         private FrameworkElement controlToRotate;
@@ -153,26 +154,23 @@ namespace Belvatia.MelriRio.Common.Presentation.AttachedProperties
             // Ends any drag still in progress, so window handlers are never subscribed twice.
             Clear();
 
-            if (sender is FrameworkElement)
+            // An anchor without a ControlToRotate has no center to turn around, so it starts no
+            // drag.
+            if (sender is FrameworkElement && controlsToRotate.TryGetValue((FrameworkElement)sender, out controlToRotate))
             {
                 rotationAnchor = sender as FrameworkElement;
                 // The mouse handler is subscribed only in AddRotateTransform after the anchor is
                 // added, so this lookup finds the anchor.
-                rotateTransform = rotateTransforms[rotationAnchor];
+                rotateTransforms.TryGetValue(rotationAnchor, out rotateTransform);
                 initialAngle = rotateTransform.Angle;
 
-                if (controlsToRotate.ContainsKey(rotationAnchor))
-                {
-                    controlToRotate = controlsToRotate[rotationAnchor];
+                // Prevents changing the size of the visual element during the rotating
+                controlToRotate.Width = controlToRotate.ActualWidth;
+                // The fixed Width and Height stay set after the drag ends; Clear does not undo
+                // them.
+                controlToRotate.Height = controlToRotate.ActualHeight;
 
-                    // Prevents changing the size of the visual element during the rotating
-                    controlToRotate.Width = controlToRotate.ActualWidth;
-                    // The fixed Width and Height stay set after the drag ends; Clear does not undo
-                    // them.
-                    controlToRotate.Height = controlToRotate.ActualHeight;
-                }
-
-                // The window is looked up only once, and every later drag uses that same window.
+                // The anchor's window, looked up again for each drag.
                 get_top_window(rotationAnchor);
 
                 // Saves the initial point
@@ -232,7 +230,11 @@ namespace Belvatia.MelriRio.Common.Presentation.AttachedProperties
                 double angle = deltaDX * 57.29577951308232;
                 angle += initialAngle;
 
-                rotateTransform.Angle = angle;
+                // At the center itself the direction is NaN, so the last angle stays.
+                if (!double.IsNaN(angle))
+                {
+                    rotateTransform.Angle = angle;
+                }
             }
         }
 
@@ -250,9 +252,10 @@ namespace Belvatia.MelriRio.Common.Presentation.AttachedProperties
             double dx = point1.X - point2.X;
             double dy = point1.Y - point2.Y;
             // When dx is zero the division gives ±infinity, which Atan maps to ±π/2 without
-            // throwing.
+            // throwing; that is the opposite direction, so π is added as for dx > 0. At point1
+            // itself (0/0) the result is NaN.
             double angle = Math.Atan(dy / dx);
-            if (dx > 0) 
+            if (dx >= 0) 
                 angle += Math.PI;
             return angle;
         }
@@ -266,7 +269,8 @@ namespace Belvatia.MelriRio.Common.Presentation.AttachedProperties
         {
             // Subscribes the mouse handler once per anchor. A second transform for the same anchor
             // is ignored.
-            if (rotateTransforms.ContainsKey(anchorControl) == false)
+            RotateTransform registered;
+            if (rotateTransforms.TryGetValue(anchorControl, out registered) == false)
             {
                 rotateTransforms.Add(anchorControl, transform);
                 anchorControl.PreviewMouseLeftButtonDown += element_mouse_left_button_down;
@@ -280,7 +284,8 @@ namespace Belvatia.MelriRio.Common.Presentation.AttachedProperties
         /// <param name="rotationControl">Control that is rotated by the anchor</param>
         private void AddControlToRotate(FrameworkElement anchorControl, FrameworkElement rotationControl)
         {
-            if (controlsToRotate.ContainsKey(anchorControl) == false)
+            FrameworkElement registered;
+            if (controlsToRotate.TryGetValue(anchorControl, out registered) == false)
             {
                 controlsToRotate.Add(anchorControl, rotationControl);
             }
@@ -292,7 +297,7 @@ namespace Belvatia.MelriRio.Common.Presentation.AttachedProperties
         private void Clear()
         {
             // rotateTransform is non-null only during a drag, so outside a drag Clear does
-            // nothing. topWindow and initialAngle are kept.
+            // nothing. initialAngle is kept.
             if (rotateTransform != null)
             {
                 topWindow.Cursor = cursor;
@@ -303,6 +308,7 @@ namespace Belvatia.MelriRio.Common.Presentation.AttachedProperties
                 // Unsubscribes from the topWindow MouseMove and MouseLeftButtonUp event
                 topWindow.MouseMove -= top_window_on_mouse_move;
                 topWindow.PreviewMouseLeftButtonUp -= top_window_mouse_left_button_up;
+                topWindow = null;
             }
         }
 
@@ -312,12 +318,8 @@ namespace Belvatia.MelriRio.Common.Presentation.AttachedProperties
         /// <param name="element">The visual element</param>
         private void get_top_window(FrameworkElement element)
         {
-            // Cached after the first call, so later elements do not change the window.
-            if (topWindow == null)
-            {
-                // Finds innermost Window that contains a visual element
-                topWindow = Window.GetWindow(element);
-            }
+            // Finds innermost Window that contains a visual element
+            topWindow = Window.GetWindow(element);
         }
     }
 }
