@@ -114,12 +114,18 @@ namespace Belvatia.MelriRio.Common.Presentation.Explorer
         {
             // Each Close raises Closed, and WindowClosed removes that window from openedWindows.
             // This is what moves the loop on. A throwing Close ends the loop so the same window is
-            // not retried forever.
+            // not retried forever. A window that cancels its Closing (for example to keep unsaved
+            // changes) stays open, and so do the rest and the application.
             while (openedWindows.Count != 0)
             {
                 try
                 {
-                    openedWindows[0].Close();
+                    var window = openedWindows[0];
+                    window.Close();
+                    if (openedWindows.Contains(window))
+                    {
+                        return;
+                    }
                 }
                 catch (Exception)
                 {
@@ -142,12 +148,13 @@ namespace Belvatia.MelriRio.Common.Presentation.Explorer
             openedWindows.Remove(window);
             RemoveWindowsMenuItem(window);
             // When the last tracked window goes, the tray icon is hidden, stripped of its image
-            // and disposed, in that order.
-            if (openedWindows.Count == 0)
+            // and disposed, in that order. The next window to load then builds a new one.
+            if (openedWindows.Count == 0 && notifyIcon != null)
             {
                 notifyIcon.Visible = false;
                 notifyIcon.Icon = null;
                 notifyIcon.Dispose();
+                notifyIcon = null;
             }
         }
 

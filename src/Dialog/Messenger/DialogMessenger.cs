@@ -56,10 +56,10 @@ namespace Belvatia.MelriRio.Common.Presentation.Dialog.Messenger
         public static Panel GetActiveWindowContentAsPanel()
         {
             var activeWindow = Application.Current.Windows.Cast<Window>().FirstOrDefault(x => x.IsActive);
-            var panel = activeWindow.Content as Panel;
+            var panel = activeWindow != null ? activeWindow.Content as Panel : null;
 
             if (panel == null)
-                throw new Exception("Dialog cannot be showed. Active Window content is not a Panel (or its descendant).");
+                throw new Exception("Dialog cannot be showed. No window is active, or Active Window content is not a Panel (or its descendant).");
 
             return panel;
         }

@@ -113,8 +113,16 @@ namespace Belvatia.MelriRio.Common.Presentation.DragAndDrop.Controls
                         }
                         DataObject data = new DataObject(DragText, this.Element);
                         DragDrop.DoDragDrop(e.OriginalSource as DependencyObject, data, DragDropEffects.Copy);
+                        // The drop released the button, so the next drag needs a new press.
+                        isDragging = false;
                         e.Handled = true;
                     }
+                }
+                else
+                {
+                    // The button was released since the press, so that press no longer starts a
+                    // drag.
+                    isDragging = false;
                 }
             }
         }

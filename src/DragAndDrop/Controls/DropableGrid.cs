@@ -144,7 +144,7 @@ namespace Belvatia.MelriRio.Common.Presentation.DragAndDrop.Controls
                 object draggedObject = e.Data.GetData(DraggableControl.DragText);
                 this.canDrop = this.AllowDropCommand.Invoke(draggedObject);
             }
-            else if (e.Data.GetDataPresent(DraggableControl.DragText) && sender != e.Source)
+            else if (e.Data.GetDataPresent(DraggableControl.DragText))
             {
                 this.canDrop = true;
             }

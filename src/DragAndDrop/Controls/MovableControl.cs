@@ -136,7 +136,7 @@ namespace Belvatia.MelriRio.Common.Presentation.DragAndDrop.Controls
             if (this.parent == null)
             {
                 // The nearest Panel ancestor provides both the coordinate space and the bounds for
-                // dragging.
+                // dragging; without one, the root of the visual tree (the window) does.
                 DependencyObject oParent = this.FindParent<Panel>(this);
                 if (oParent is FrameworkElement)
                 {
@@ -150,14 +150,14 @@ namespace Belvatia.MelriRio.Common.Presentation.DragAndDrop.Controls
         /// </summary>
         /// <typeparam name="T">The type of the parent control to find</typeparam>
         /// <param name="reference">Current dependency object to check</param>
-        /// <returns>Returns the parent dependency object that is the requested type</returns>
+        /// <returns>Returns the parent dependency object that is the requested type, or the root when no parent is</returns>
         private DependencyObject FindParent<T>(DependencyObject reference)
         {
             do
             {
                 reference = VisualTreeHelper.GetParent(reference);
             }
-            while (!(reference is T));
+            while (!(reference is T) && VisualTreeHelper.GetParent(reference) != null);
             return reference;
         }
 

@@ -144,7 +144,7 @@ namespace Belvatia.MelriRio.Common.Presentation.Explorer.Base
                 return null;
             }
 
-            string viewType = typeToAdd.Name;
+            string viewType = typeToAdd.FullName;
             if (!this.loadedViews.ContainsKey(viewType))
             {
                 this.loadedViews.Add(

@@ -61,7 +61,8 @@ namespace Belvatia.MelriRio.Common.Presentation.FindReplace.Adapter
         {
             TextPointer startt = rtb.Document.ContentStart;
             rtb.Selection.Select(GetPoint(startt, start), GetPoint(startt, start + length));
-            rtb.ScrollToVerticalOffset(rtb.Selection.Start.GetCharacterRect(LogicalDirection.Forward).Top);
+            // The character rect is relative to the visible area, so it is added to the current offset.
+            rtb.ScrollToVerticalOffset(rtb.VerticalOffset + rtb.Selection.Start.GetCharacterRect(LogicalDirection.Forward).Top);
             // The match is highlighted yellow. The next selection change clears the highlight and
             // unhooks its own handler.
             rtb.Selection.ApplyPropertyValue(TextElement.BackgroundProperty, Brushes.Yellow);
