@@ -135,10 +135,10 @@ namespace Belvatia.MelriRio.Common.Presentation.EmsViewer
                     // model through GetDataContextForEms.
                     this.hierarchicalItems = this.CreateHierarchicalItems(this.root);
 
+                    IsInitialized = true;
                     if (InitializedEvent != null)
                     {
                         InitializedEvent(this, new EventArgs());
-                        IsInitialized = true;
                     }
                 }
                 catch (Exception exp)
@@ -465,8 +465,10 @@ namespace Belvatia.MelriRio.Common.Presentation.EmsViewer
             if (emsData is EmsItem)
             {
                 // Item view models are taken from allEmsViewModel, so tree entries and the flat
-                // collection share the same instances and value updates show in both.
+                // collection share the same instances and value updates show in both. They are
+                // kept across loads, so their children of the last build are dropped first.
                 var emsVm = this.GetDataContextForEms(emsData.FullName);
+                emsVm.Children.Clear();
                 foreach (var child in emsData.Children)
                 {
                     emsVm.Children.AddRange(CreateHierarchicalItems(child));

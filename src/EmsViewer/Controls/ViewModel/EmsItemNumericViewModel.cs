@@ -154,8 +154,7 @@ namespace Belvatia.MelriRio.Common.Presentation.EmsViewer.Controls.ViewModel
             if (EmsItemExt != null)
             {
                 // Any exception is caught, including format and overflow errors, a null
-                // targetValue and failures in SaveEmsValue. It is logged at Info level only, and
-                // the caller gets no error.
+                // targetValue and failures in SaveEmsValue, and logged as an error with its cause.
                 try
                 {
                     switch (EmsItemExt.DataType)
@@ -206,9 +205,9 @@ namespace Belvatia.MelriRio.Common.Presentation.EmsViewer.Controls.ViewModel
                             break;
                     }
                 }
-                catch (Exception)
+                catch (Exception exp)
                 {
-                    LoggerHost.Log.Info("Wrong value was attempted to write to EMS.");
+                    LoggerHost.Log.Error("Wrong value was attempted to write to EMS.", exp);
                 }
             }
         }
