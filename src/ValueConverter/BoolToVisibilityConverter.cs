@@ -44,7 +44,7 @@ namespace Belvatia.MelriRio.Common.Presentation.ValueConverter
             if (!boolValue.HasValue)
             {
                 throw new ArgumentException("BoolToVisibilityConverter can not convert from value type: " +
-                                            value.GetType() + ". " +
+                                            (value == null ? "null" : value.GetType().ToString()) + ". " +
                                             "Wrong value type, it has to be bool type.");
             }
 

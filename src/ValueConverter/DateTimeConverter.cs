@@ -41,7 +41,14 @@ namespace Belvatia.MelriRio.Common.Presentation.ValueConverter
 
                 if (valueType == typeof(DateTime))
                 {
-                    return ConvertToUtc((DateTime)value);
+                    var d = (DateTime)value;
+                    // An edited value of Unspecified kind is local time too, as the parsed ones
+                    // below; Utc values pass through.
+                    if (d.Kind == DateTimeKind.Unspecified)
+                    {
+                        d = DateTime.SpecifyKind(d, DateTimeKind.Local);
+                    }
+                    return ConvertToUtc(d);
                 }
                 else if (valueType == typeof(String))
                 {
