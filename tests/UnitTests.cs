@@ -1,5 +1,6 @@
 using System;
 using System.Globalization;
+using System.Runtime.CompilerServices;
 using System.Threading;
 using Belvatia.MelriRio.Common.Presentation.Unit;
 using Belvatia.MelriRio.Common.Unit;
@@ -42,6 +43,22 @@ namespace Belvatia.MelriRio.Common.Tests
             units.ShowAbbreviation = false;
             Assert.Equal("2.2", units.MassUnits[1].Convert(1));
             Assert.Equal("-459.7", units.TemperatureUnit.Convert(-273.15));
+        }
+
+        [Fact]
+        public void DroppedUnitSetIsCollected()
+        {
+            var dropped = CreateDroppedUnitSet();
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+
+            Assert.False(dropped.IsAlive);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static WeakReference CreateDroppedUnitSet()
+        {
+            return new WeakReference(new UnitSet());
         }
 
         [Theory]

@@ -28,9 +28,18 @@ namespace Belvatia.MelriRio.Common.Presentation.Unit
     	public UnitSet()
     	{
     		// On a culture change the selected units are re-announced so bound text is formatted
-    		// again. The delegate is kept in a field so the finalizer removes the same handler it
-    		// added.
-    		currentCultureChangedHandler = new Translate.CurrentCultureChangedHandler(RefreshAllUnits);
+    		// again. The handler reaches this set through a weak reference, so the static event does
+    		// not keep a dropped set alive; it is kept in a field so the finalizer removes the same
+    		// handler it added.
+    		var weakSet = new WeakReference(this);
+    		currentCultureChangedHandler = () =>
+    		{
+    			var unitSet = weakSet.Target as UnitSet;
+    			if (unitSet != null)
+    			{
+    				unitSet.RefreshAllUnits();
+    			}
+    		};
     		Translate.OnCurrentCultureChanged += currentCultureChangedHandler;
     	}
     	
