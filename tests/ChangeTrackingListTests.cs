@@ -36,5 +36,15 @@ namespace Belvatia.MelriRio.Common.Tests
 
             Assert.False(list.HasChanges);
         }
+
+        [Fact]
+        public void RemovalReportsNoNeighbourAsChanged()
+        {
+            var list = new ChangeTrackingList<string> { "a", "b", "c" };
+            list.AcceptChanges();
+            list.RemoveAt(0);
+
+            Assert.Empty(list.ChangedItems);
+        }
     }
 }

@@ -41,9 +41,10 @@ namespace Belvatia.MelriRio.Common.Presentation.Components
         {
             get
             {
-                // Each recorded change gives its NewIndex; values outside 0..Count-1 are skipped,
-                // such as -1 on a reset or an index past the end after removals.
-                return (from chng in changes select chng.NewIndex)
+                // Each recorded change but a deletion gives its NewIndex, since a deletion's index
+                // now holds the next item; values outside 0..Count-1 are skipped, such as -1 on a
+                // reset or an index past the end after removals.
+                return (from chng in changes where chng.ListChangedType != ListChangedType.ItemDeleted select chng.NewIndex)
                     .Where(index => index >= 0 && index < Count)
                     .Select(index => this[index]).Distinct().ToList();
             }
