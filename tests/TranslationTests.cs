@@ -33,6 +33,16 @@ namespace Belvatia.MelriRio.Common.Tests
         }
 
         [Fact]
+        public void FormatIsTranslatedBeforeItsArgumentsGoIn()
+        {
+            Translate.SetCurrentCulture(German);
+            var text = Translate.TranslateString("Item {0} saved.", 7);
+            Translate.SetCurrentCulture(CultureInfo.GetCultureInfo("en-US"));
+
+            Assert.Equal("Element 7 gespeichert.", text);
+        }
+
+        [Fact]
         public void AvailableCulturesAreTheServersLanguages()
         {
             Assert.Equal(new[] { "en", "de" }, Translate.GetAvailableCultures().Select(c => c.Name));

@@ -94,9 +94,9 @@ namespace Belvatia.MelriRio.Common.Presentation.Translation
 
 		public static string TranslateString(string format, params object[] args)
 		{
-			// Formatting happens before lookup, so the result is the key. "Item {0}" with 3 looks
-			// up "Item 3".
-			return TranslateString(String.Format(format, args), CurrentCulture);
+			// The format is the key; the arguments go into its translation. "Item {0}" with 3
+			// looks up "Item {0}".
+			return String.Format(TranslateString(format, CurrentCulture), args);
 		}
 
 		public static string TranslateString(string key, CultureInfo cultureInfo)
@@ -109,9 +109,9 @@ namespace Belvatia.MelriRio.Common.Presentation.Translation
 
 			if (String.IsNullOrEmpty(translatedString))
 			{
-				// The fallback uses CurrentCulture, not the cultureInfo argument. Missing "Save"
-				// gives "Save" in English and "!Save! de" in German.
-				translatedString = CurrentCulture.TwoLetterISOLanguageName == "en" ? key : String.Format("!{0}! {1}", key, CurrentCulture.TwoLetterISOLanguageName);
+				// The fallback follows the requested culture. Missing "Save" gives "Save" in English
+				// and "!Save! de" in German.
+				translatedString = cultureInfo.TwoLetterISOLanguageName == "en" ? key : String.Format("!{0}! {1}", key, cultureInfo.TwoLetterISOLanguageName);
 			}
 
 			return translatedString;
@@ -163,12 +163,14 @@ namespace Belvatia.MelriRio.Common.Presentation.Translation
 		{
 			Binding returnBinding;
 
-			// A passed Binding is reused, and its Source, Path and Converter are overwritten.
+			// A passed Binding is reused, and its Source, Path and Converter are overwritten; its
+			// path names the key.
 			returnBinding = data as Binding ?? new Binding { Mode = BindingMode.OneWay };
+			string key = data is Binding ? ((Binding)data).Path.Path : data.ToString();
 			returnBinding.Source = TranslationTriggerSingleton.Instance;
 			returnBinding.Path = new System.Windows.PropertyPath("Key", TranslationTriggerSingleton.Instance.Key);
 			returnBinding.Converter = new ValueConverter.TranslateConverter();
-			returnBinding.ConverterParameter = data.ToString();
+			returnBinding.ConverterParameter = key;
 			return returnBinding;
 		}
 

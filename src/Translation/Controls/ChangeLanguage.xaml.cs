@@ -66,7 +66,7 @@ namespace Belvatia.MelriRio.Common.Presentation.Translation.Controls
             }
             set
             {
-                xamComboEditorAvailableCultures.Theme = value.ToString();
+                xamComboEditorAvailableCultures.Theme = value != null ? value.ToString() : null;
                 SetValue(ThemeProperty, value);
             }
         }
