@@ -1,7 +1,9 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.ServiceModel;
+using System.Threading;
 using Belvatia.MelriRio.Common.Contract.Authentication;
 using Belvatia.MelriRio.Common.Contract.Authentication.FaultInfos;
 using Belvatia.MelriRio.Common.Presentation.UserAccess;
@@ -68,6 +70,90 @@ namespace Belvatia.MelriRio.Common.Tests
             Assert.DoesNotContain(Connector.GetAllRoles().RoleList, r => r.RoleId == auditor);
             Assert.Throws<FaultException<UserInvalidId>>(() => RoleRights(session, auditor));
             Gui.Logoff();
+        }
+
+        /// <summary>
+        /// Holds what a background worker posts back, as a window's dispatcher does, until the test runs it.
+        /// </summary>
+        private sealed class PostedCalls : SynchronizationContext
+        {
+            private readonly BlockingCollection<Action> calls = new BlockingCollection<Action>();
+
+            public override void Post(SendOrPostCallback callback, object state)
+            {
+                calls.Add(() => callback(state));
+            }
+
+            public Action Next()
+            {
+                Action call;
+                Assert.True(calls.TryTake(out call, 10000));
+                return call;
+            }
+        }
+
+        [Fact]
+        public void GroupPickerFollowsAGroupReplacedOnTheServer()
+        {
+            Guid session = AuthenticationTests.SignIn("admin", "admin");
+            Connector.CreateGroup(new CreateGroupInput { CurrentUserSession = session, GroupName = "Inspectors", UserList = new List<Guid>(), RoleList = new List<Guid>() });
+            SynchronizationContext previous = SynchronizationContext.Current;
+            var posted = new PostedCalls();
+            SynchronizationContext.SetSynchronizationContext(posted);
+            try
+            {
+                var picker = new ChooseGroupViewModel();
+                var groups = picker.AllGroups;
+                posted.Next()();
+                GroupContainer inspectors = groups.Single(g => g.GroupName == "Inspectors");
+
+                Connector.DeleteGroup(new StandardInput { CurrentUserSession = session, EntityId = inspectors.GroupId });
+                Connector.CreateGroup(new CreateGroupInput { CurrentUserSession = session, GroupName = "Surveyors", UserList = new List<Guid>(), RoleList = new List<Guid>() });
+                picker.UpdateAllGroups();
+                Action merge = posted.Next();
+                picker.SelectedGroup = inspectors;
+                Assert.Empty(picker.SelectedGroupRoles);
+                merge();
+
+                Assert.Equal(new[] { "Surveyors" }, groups.Select(g => g.GroupName).Where(n => n == "Inspectors" || n == "Surveyors"));
+            }
+            finally
+            {
+                SynchronizationContext.SetSynchronizationContext(previous);
+                Gui.Logoff();
+            }
+        }
+
+        [Fact]
+        public void RolePickerFollowsARoleReplacedOnTheServer()
+        {
+            Guid session = AuthenticationTests.SignIn("admin", "admin");
+            Connector.CreateRole(new CreateRoleInput { CurrentUserSession = session, RoleName = "Inspector", GroupList = new List<Guid>(), RightList = new List<Guid>() });
+            SynchronizationContext previous = SynchronizationContext.Current;
+            var posted = new PostedCalls();
+            SynchronizationContext.SetSynchronizationContext(posted);
+            try
+            {
+                var picker = new ChooseRoleViewModel();
+                var roles = picker.AllRoles;
+                posted.Next()();
+                RoleContainer inspector = roles.Single(r => r.RoleName == "Inspector");
+
+                Connector.DeleteRole(new StandardInput { CurrentUserSession = session, EntityId = inspector.RoleId });
+                Connector.CreateRole(new CreateRoleInput { CurrentUserSession = session, RoleName = "Surveyor", GroupList = new List<Guid>(), RightList = new List<Guid>() });
+                picker.UpdateAllRoles();
+                Action merge = posted.Next();
+                picker.SelectedRole = inspector;
+                Assert.Empty(picker.SelectedRoleRights);
+                merge();
+
+                Assert.Equal(new[] { "Surveyor" }, roles.Select(r => r.RoleName).Where(n => n == "Inspector" || n == "Surveyor"));
+            }
+            finally
+            {
+                SynchronizationContext.SetSynchronizationContext(previous);
+                Gui.Logoff();
+            }
         }
 
         [Fact]

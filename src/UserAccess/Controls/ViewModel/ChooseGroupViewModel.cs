@@ -4,6 +4,7 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Linq;
 using Belvatia.MelriRio.Common.Contract.Authentication;
+using Belvatia.MelriRio.Common.Logging;
 using Belvatia.MelriRio.Common.Presentation.Command;
 using Belvatia.MelriRio.Common.Presentation.Translation;
 using Belvatia.MelriRio.Common.Presentation.ViewModel;
@@ -48,7 +49,7 @@ namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ViewModel
                 selectedGroup = value;
 
                 // Clearing the selection reloads the groups. Choosing a group needs a finished
-                // load, because allGroupsOutput is set only by the background fetch.
+                // load, because allGroupsOutput is set only when a fetch is merged into the list.
                 if (value == null)
                 {
                     UpdateAllGroups();
@@ -96,16 +97,16 @@ namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ViewModel
             var bgWorker = new BackgroundWorker();
             bgWorker.DoWork += BgWorkerDoWork;
             bgWorker.RunWorkerCompleted += BgWorkerRunWorkerCompleted;
+            areGroupsUpdating = true;
             bgWorker.RunWorkerAsync();
         }
 
         private void BgWorkerDoWork(object sender, DoWorkEventArgs e)
         {
-            areGroupsUpdating = true;
             // Runs on a worker thread. The result is merged in the completed handler, which
             // BackgroundWorker raises on the starting thread when that thread has a
             // synchronization context.
-            allGroupsOutput = GuiAuthenticationConnector.Instance.GetConnector().GetAllGroups();
+            e.Result = GuiAuthenticationConnector.Instance.GetConnector().GetAllGroups();
 
         }
 
@@ -113,15 +114,26 @@ namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ViewModel
         {
             (sender as BackgroundWorker).Dispose();
 
-            // When no output was received, the flag is reset and the list is left unchanged.
-            if (allGroupsOutput == null)
+            // A failed fetch is logged; the flag is reset and the list is left unchanged.
+            if (e.Error != null)
+            {
+                LoggerHost.Log.Error(e.Error);
+                areGroupsUpdating = false;
+                return;
+            }
+
+            // When no output was received, the flag is reset and the list and the last output
+            // are left unchanged.
+            if (e.Result == null)
             {
                 areGroupsUpdating = false;
                 return;
             }
 
-            // The merge runs only when the counts differ; equal counts leave the list as it is.
-            if (allGroups.Count != allGroupsOutput.GroupList.Count)
+            allGroupsOutput = (GetAllGroupsOutput)e.Result;
+
+            // The merge runs only when the groups differ; the same groups leave the list as it is.
+            if (allGroups.Count != allGroupsOutput.GroupList.Count || allGroups.Any(r => !allGroupsOutput.GroupList.Any(r1 => r1.GroupId == r.GroupId)))
             {
                 // Groups whose GroupId is no longer returned are removed and new ones appended, so
                 // existing instances stay in the collection.

@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using Belvatia.MelriRio.Common.Contract.Authentication;
+using Belvatia.MelriRio.Common.Logging;
 using Belvatia.MelriRio.Common.Presentation.ViewModel;
 
 namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ViewModel
@@ -50,7 +51,7 @@ namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ViewModel
             {
                 selectedRole = value;
                 // Clearing the selection triggers a reload. Choosing a role looks up its rights in
-                // the most recently fetched result.
+                // the most recently merged result.
                 if (value == null)
                 {
                     UpdateAllRoles();
@@ -99,28 +100,38 @@ namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ViewModel
             var bgWorker = new BackgroundWorker();
             bgWorker.DoWork += BgWorkerDoWork;
             bgWorker.RunWorkerCompleted += BgWorkerRunWorkerCompleted;
+            areRolesUpdating = true;
             bgWorker.RunWorkerAsync();
         }
 
         private void BgWorkerDoWork(object sender, DoWorkEventArgs e)
         {
-            areRolesUpdating = true;
-            allRolesOutput = GuiAuthenticationConnector.Instance.GetConnector().GetAllRoles();
+            e.Result = GuiAuthenticationConnector.Instance.GetConnector().GetAllRoles();
         }
 
         private void BgWorkerRunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             ((BackgroundWorker)sender).Dispose();
-            // A null result leaves the current list untouched.
-            if (allRolesOutput == null)
+            // A failed fetch is logged and leaves the current list untouched.
+            if (e.Error != null)
+            {
+                LoggerHost.Log.Error(e.Error);
+                areRolesUpdating = false;
+                return;
+            }
+
+            // A null result leaves the current list and the last result untouched.
+            if (e.Result == null)
             {
                 areRolesUpdating = false;
                 return;
             }
 
-            // Reconciles only when the counts differ. Missing roles are removed and new ones
+            allRolesOutput = (GetAllRolesOutput)e.Result;
+
+            // Reconciles only when the roles differ. Missing roles are removed and new ones
             // appended in place, so the view stays bound to the same collection instance.
-            if (allRoles.Count != allRolesOutput.RoleList.Count)
+            if (allRoles.Count != allRolesOutput.RoleList.Count || allRoles.Any(r => !allRolesOutput.RoleList.Any(r1 => r1.RoleId == r.RoleId)))
             {
                 List<RoleContainer> removableRoles = allRoles.Where(r => !allRolesOutput.RoleList.Any(r1 => r1.RoleId == r.RoleId)).ToList();
                 foreach (var removableRole in removableRoles)
