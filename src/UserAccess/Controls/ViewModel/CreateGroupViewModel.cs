@@ -4,6 +4,7 @@ using System.Collections.ObjectModel;
 using System.ServiceModel;
 using System.Windows;
 using System.Windows.Data;
+using System.Windows.Threading;
 using Belvatia.MelriRio.Common.AppConfig;
 using Belvatia.MelriRio.Common.Contract.Authentication;
 using Belvatia.MelriRio.Common.Contract.Authentication.FaultInfos;
@@ -16,7 +17,6 @@ using Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.Common.Interface
 using Belvatia.MelriRio.Common.Presentation.ViewModel;
 using Belvatia.MelriRio.Common.Security;
 using Belvatia.MelriRio.Common.Security.Domains;
-using Timer = System.Timers.Timer;
 
 namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ViewModel
 {
@@ -38,7 +38,7 @@ namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ViewModel
 
         private Visibility errorVisibility = Visibility.Collapsed;
 
-        private Timer timer;
+        private DispatcherTimer timer;
 
         #region CommandHandler
 
@@ -488,19 +488,22 @@ namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ViewModel
             var showtimeMilliseconds = AppConfigReader.ReadInt(AppConfigReader.ShowtimeMilliseconds, 1500);
             if (showtimeMilliseconds > 0)
             {
-                // Each success creates its own timer. The elapsed handler stops and disposes that
-                // timer, then hides the banner.
-                timer = new Timer();
-                timer.Elapsed += TimerElapsed;
-                timer.Interval = showtimeMilliseconds;
+                // Each success stops the earlier timer and creates its own. The tick handler stops
+                // that timer, then hides the banner.
+                if (timer != null)
+                {
+                    timer.Stop();
+                }
+                timer = new DispatcherTimer();
+                timer.Tick += TimerElapsed;
+                timer.Interval = TimeSpan.FromMilliseconds(showtimeMilliseconds);
                 timer.Start();
             }
         }
 
-        private void TimerElapsed(object sender, System.Timers.ElapsedEventArgs e)
+        private void TimerElapsed(object sender, EventArgs e)
         {
-            ((Timer)sender).Stop();
-            ((Timer)sender).Dispose();
+            ((DispatcherTimer)sender).Stop();
             ResetViewModel();
         }
 

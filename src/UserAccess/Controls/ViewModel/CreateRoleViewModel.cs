@@ -2,8 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
-using System.Timers;
 using System.Windows;
+using System.Windows.Threading;
 using Belvatia.MelriRio.Common.AppConfig;
 using Belvatia.MelriRio.Common.Contract.Authentication;
 using Belvatia.MelriRio.Common.Helper.Translation;
@@ -28,7 +28,7 @@ namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ViewModel
         private DomainsViewModel domains;
         private string roleName;
 
-        private System.Timers.Timer timer;
+        private DispatcherTimer timer;
 
         #endregion Fields 
 
@@ -472,10 +472,14 @@ namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ViewModel
 
             if (showTimeMilliseconds > 0)
             {
-                // Each successful save starts its own timer.
-                timer = new System.Timers.Timer();
-                timer.Elapsed += TimerElapsed;
-                timer.Interval = showTimeMilliseconds;
+                // Each successful save starts its own timer after stopping the earlier one.
+                if (timer != null)
+                {
+                    timer.Stop();
+                }
+                timer = new DispatcherTimer();
+                timer.Tick += TimerElapsed;
+                timer.Interval = TimeSpan.FromMilliseconds(showTimeMilliseconds);
                 timer.Start();
             }
         }
@@ -489,13 +493,11 @@ namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ViewModel
         /// <param name="e">
         /// event arguments
         /// </param>
-        private void TimerElapsed(object sender, ElapsedEventArgs e)
+        private void TimerElapsed(object sender, EventArgs e)
         {
-            // Stopping and disposing the timer makes it fire once. A System.Timers.Timer repeats
-            // by default.
-            Timer timer = (Timer)sender;
+            // Stopping the timer makes it fire once. A DispatcherTimer repeats until stopped.
+            DispatcherTimer timer = (DispatcherTimer)sender;
             timer.Stop();
-            timer.Dispose();
             ResetViewModel();
         }
 
