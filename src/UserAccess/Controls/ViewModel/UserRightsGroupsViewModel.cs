@@ -64,7 +64,7 @@ namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ViewModel
                 this.selectedGroup = value;
                 if (this.SelectedGroup != null)
                 {
-                    ResetDelegate deleg = () => this.SelectedGroup.ResetViewModel();
+                    ResetDelegate deleg = () => value.ResetViewModel();
                     deleg.BeginInvoke(null, null);     
                 }
                 
@@ -81,12 +81,12 @@ namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ViewModel
             BackgroundWorker bgWorker = new BackgroundWorker();
             bgWorker.DoWork += this.BgWorkerDoWork;
             bgWorker.RunWorkerCompleted += this.BgWorkerRunWorkerCompleted;
+            this.areGroupsUpdating = true;
             bgWorker.RunWorkerAsync();
         }
 
         private void BgWorkerDoWork(object sender, DoWorkEventArgs e)
         {
-            this.areGroupsUpdating = true;
             this.allGroupsOutput = GuiAuthenticationConnector.Instance.GetConnector().GetAllGroups();
            
         }
@@ -94,6 +94,13 @@ namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ViewModel
         {
             ((BackgroundWorker)sender).Dispose();
            
+            if (e.Error != null)
+            {
+                this.areGroupsUpdating = false;
+                this.ShowError(e.Error.Message);
+                return;
+            }
+
             if (this.allGroupsOutput == null)
             {
                 this.areGroupsUpdating = false;

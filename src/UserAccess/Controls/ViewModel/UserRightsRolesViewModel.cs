@@ -80,7 +80,7 @@ namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ViewModel
                 {
                     ResetDelegate reset = new ResetDelegate(() =>
                         {
-                            SelectedRoleVm.ResetViewModel();
+                            value.ResetViewModel();
                         });
                     reset.BeginInvoke(null, null);
                 }
@@ -101,12 +101,12 @@ namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ViewModel
             BackgroundWorker worker = new BackgroundWorker();
             worker.DoWork += BgWorkerDoWork;
             worker.RunWorkerCompleted += BgWorkerRunWorkerCompleted;
+            areRolesUpdating = true;
             worker.RunWorkerAsync();
         }
 
         private void BgWorkerDoWork(object sender, DoWorkEventArgs e)
         {
-            areRolesUpdating = true;
             // The worker only fetches the result into a field. Changes to AllRolesList happen in
             // the completed handler.
             allRolesOutput = GuiAuthenticationConnector.Instance.GetConnector().GetAllRoles();
@@ -115,6 +115,14 @@ namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ViewModel
         private void BgWorkerRunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             ((BackgroundWorker)sender).Dispose();
+            // A failed load is shown and leaves the current list unchanged.
+            if (e.Error != null)
+            {
+                areRolesUpdating = false;
+                ShowError(e.Error.Message);
+                return;
+            }
+
             // A null result leaves the current list unchanged and only clears the updating flag.
             if (allRolesOutput == null)
             {
