@@ -10,7 +10,7 @@ using Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.Common.Interface
 using Belvatia.MelriRio.Common.Presentation.ViewModel;
 using Belvatia.MelriRio.Common.Helper.Translation;
 using Belvatia.MelriRio.Common.Security.Domains;
-using System.Timers;
+using System.Windows.Threading;
 using Belvatia.MelriRio.Common.AppConfig;
 using Belvatia.MelriRio.Common.Presentation.Translation;
 
@@ -25,7 +25,7 @@ namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ViewModel
     {
         #region fields
 
-        private Timer timer;
+        private DispatcherTimer timer;
         private GroupContainer selectedGroup;
         private GetGroupRolesOutput allRoles;
 
@@ -33,8 +33,8 @@ namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ViewModel
         private GenericCommand updateGroupCommand;
 
         /// <summary>
-        /// Null until the first role is toggled. Only RoleChanged adds or removes entries, so the
-        /// list is kept across group selections and updates.
+        /// Null until the first role is toggled. RoleChanged adds or removes entries; a group
+        /// selection or a sent role change empties it again.
         /// </summary>
         private List<RoleContainer> rolesToAddList;
 
@@ -58,8 +58,8 @@ namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ViewModel
         public GroupContainer SelectedGroup
         {
             get { return selectedGroup; }
-            // Picking a group reloads its roles and hides any earlier error. A null group gets an
-            // empty role set.
+            // Picking a group reloads its roles, drops the role toggles of the earlier group and
+            // hides any earlier error. A null group gets an empty role set.
             set
             {
                 selectedGroup = value;
@@ -289,6 +289,7 @@ namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ViewModel
             var authConnector = GuiAuthenticationConnector.Instance.GetConnector();
             
             authConnector.ChangeGroupRoles(ChangedRolesInput);
+            rolesToAddList = null;
         }
 
         private void ChangeGroupName()
@@ -357,22 +358,25 @@ namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ViewModel
 
             if (sht > 0)
             {
-                // Each success starts its own timer. Timers started earlier keep running and each
-                // hides the banner when it fires.
-                timer = new Timer();
-                timer.Elapsed += new ElapsedEventHandler(TimerElapsed);
-                timer.Interval = sht;
+                // Each success stops the timer started earlier and starts its own, so only the
+                // latest banner's timer hides it.
+                if (timer != null)
+                {
+                    timer.Stop();
+                }
+                timer = new DispatcherTimer();
+                timer.Tick += new EventHandler(TimerElapsed);
+                timer.Interval = TimeSpan.FromMilliseconds(sht);
                 timer.Start();
             }
         }
 
         /// <summary>
-        /// One-shot: the timer stops and disposes itself on its first tick.
+        /// One-shot: the timer stops itself on its first tick.
         /// </summary>
-        private void TimerElapsed(object sender, ElapsedEventArgs e)
+        private void TimerElapsed(object sender, EventArgs e)
         {
-            ((Timer)sender).Stop();
-            ((Timer)sender).Dispose();
+            ((DispatcherTimer)sender).Stop();
 
             ResetViewModel();
         }
@@ -395,11 +399,12 @@ namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ViewModel
         }
 
         /// <summary>
-        /// Only the error is hidden. Pending role toggles are kept.
+        /// Hides the error and drops the pending role toggles.
         /// </summary>
         private void ClearChangedRolesInput()
         {
             ErrorVisibility = Visibility.Collapsed;
+            rolesToAddList = null;
         }
 
         private void GetAllRoles()

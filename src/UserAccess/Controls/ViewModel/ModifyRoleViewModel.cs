@@ -6,7 +6,7 @@ using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Data;
 using System.Windows.Input;
-using System.Timers;
+using System.Windows.Threading;
 
 using Belvatia.MelriRio.Common.AppConfig;
 using Belvatia.MelriRio.Common.Contract.Authentication;
@@ -35,7 +35,7 @@ namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ViewModel
             BindingOperations.SetBinding(this, ModifyRoleViewModel.HasUserRightProperty, hasUserRightBinding);
         }
 
-        private Timer timer;
+        private DispatcherTimer timer;
         private RoleContainer selectedRole;
         private GetRoleRightsOutput allRights;
         private Visibility errorVisibility = Visibility.Collapsed;
@@ -58,21 +58,21 @@ namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ViewModel
         {
             get { return selectedRole; }
 
-            // Order matters: hide the success flag, load the new role's rights (the AllRights
-            // setter then updates the tree), notify, and hide the error last. An error from
-            // loading therefore ends up collapsed, though it still reaches
-            // RegisterErrorInfoAction.
+            // Order matters: hide the success flag, hide the error and drop the tree's pending
+            // changes, then load the new role's rights (the AllRights setter then updates the
+            // tree) and notify. An error from loading therefore stays shown, and no change made
+            // for the earlier role is sent for this one.
             set 
             {
                 selectedRole = value;
 
                 ResetViewModel();
 
+                ClearChangedRightsInput();
+
                 GetAllRights();
 
                 OnPropertyChanged(() => SelectedRole);
-
-                ClearChangedRightsInput();
             }
         }
 
@@ -270,11 +270,11 @@ namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ViewModel
                 standardInput.EntityId = this.SelectedRole.RoleId;
                 connector.DeleteRole(standardInput);
 
-                ShowSuccessInfo();
-
                 // Clearing the selection goes through the setter, which loads an empty rights set
-                // and resets the tree.
+                // and resets the tree. It also hides the success flag, so success is shown after.
                 SelectedRole = null;
+
+                ShowSuccessInfo();
             }
             catch (Exception ex)
             {
@@ -311,6 +311,9 @@ namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ViewModel
         private void ChangeRoleRights()
         {
             GuiAuthenticationConnector.Instance.GetConnector().ChangeRoleRights(this.ChangedRightsInput);
+
+            // The sent rights are now the saved ones; later changes are measured from them.
+            GetAllRights();
         }
 
         private void ChangeRoleName()
@@ -338,22 +341,24 @@ namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ViewModel
             int result = AppConfigReader.ReadInt(AppConfigReader.ShowtimeMilliseconds, 1500);
             if (result > 0)
             {
-                // A new timer is created on every success, and earlier timers keep running on
-                // their own.
-                this.timer = new Timer();
-                this.timer.Elapsed += new ElapsedEventHandler(this.TimerElapsed);
-                this.timer.Interval = result;
+                // A new timer is created on every success, and the earlier one is stopped first.
+                if (this.timer != null)
+                {
+                    this.timer.Stop();
+                }
+                this.timer = new DispatcherTimer();
+                this.timer.Tick += new EventHandler(this.TimerElapsed);
+                this.timer.Interval = TimeSpan.FromMilliseconds(result);
                 this.timer.Start();
             }
         }
 
         /// <summary>
-        /// Stops and disposes the sender so each timer fires only once.
+        /// Stops the sender so each timer fires only once.
         /// </summary>
-        private void TimerElapsed(object sender, ElapsedEventArgs e)
+        private void TimerElapsed(object sender, EventArgs e)
         {
-            ((Timer)sender).Stop();
-            ((Timer)sender).Dispose();
+            ((DispatcherTimer)sender).Stop();
             ResetViewModel();
         }
 
@@ -376,11 +381,15 @@ namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ViewModel
         }
 
         /// <summary>
-        /// Only the error flag is hidden here.
+        /// Hides the error flag and resets the tree to its saved rights, dropping pending changes.
         /// </summary>
         private void ClearChangedRightsInput()
         {
             ErrorVisibility = Visibility.Collapsed;
+            if (this.domains != null)
+            {
+                this.domains.UpdateRootCheckedState();
+            }
         }
 
         private void GetAllRights()
