@@ -271,9 +271,8 @@ namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ViewModel
                     break;
                 }
             }
-            // With no rights, an undecided result becomes false. This covers a leaf domain with
-            // neither children nor rights.
-            if (state == null && this.allRights.Count == 0)
+            // A leaf domain with neither children nor rights is unchecked.
+            if (state == null && this.allRights.Count == 0 && this.children.Count == 0)
             {
                 state = false;
             }
