@@ -93,60 +93,41 @@ namespace Belvatia.MelriRio.Common.Tests
         }
 
         [Fact]
-        public void GroupPickerFollowsAGroupReplacedOnTheServer()
+        public void PickersFollowAGroupAndARoleReplacedOnTheServer()
         {
             Guid session = AuthenticationTests.SignIn("admin", "admin");
             Connector.CreateGroup(new CreateGroupInput { CurrentUserSession = session, GroupName = "Inspectors", UserList = new List<Guid>(), RoleList = new List<Guid>() });
-            SynchronizationContext previous = SynchronizationContext.Current;
-            var posted = new PostedCalls();
-            SynchronizationContext.SetSynchronizationContext(posted);
-            try
-            {
-                var picker = new ChooseGroupViewModel();
-                var groups = picker.AllGroups;
-                posted.Next()();
-                GroupContainer inspectors = groups.Single(g => g.GroupName == "Inspectors");
-
-                Connector.DeleteGroup(new StandardInput { CurrentUserSession = session, EntityId = inspectors.GroupId });
-                Connector.CreateGroup(new CreateGroupInput { CurrentUserSession = session, GroupName = "Surveyors", UserList = new List<Guid>(), RoleList = new List<Guid>() });
-                picker.UpdateAllGroups();
-                Action merge = posted.Next();
-                picker.SelectedGroup = inspectors;
-                Assert.Empty(picker.SelectedGroupRoles);
-                merge();
-
-                Assert.Equal(new[] { "Surveyors" }, groups.Select(g => g.GroupName).Where(n => n == "Inspectors" || n == "Surveyors"));
-            }
-            finally
-            {
-                SynchronizationContext.SetSynchronizationContext(previous);
-                Gui.Logoff();
-            }
-        }
-
-        [Fact]
-        public void RolePickerFollowsARoleReplacedOnTheServer()
-        {
-            Guid session = AuthenticationTests.SignIn("admin", "admin");
             Connector.CreateRole(new CreateRoleInput { CurrentUserSession = session, RoleName = "Inspector", GroupList = new List<Guid>(), RightList = new List<Guid>() });
             SynchronizationContext previous = SynchronizationContext.Current;
             var posted = new PostedCalls();
             SynchronizationContext.SetSynchronizationContext(posted);
             try
             {
-                var picker = new ChooseRoleViewModel();
-                var roles = picker.AllRoles;
+                var groupPicker = new ChooseGroupViewModel();
+                var groups = groupPicker.AllGroups;
                 posted.Next()();
+                var rolePicker = new ChooseRoleViewModel();
+                var roles = rolePicker.AllRoles;
+                posted.Next()();
+                GroupContainer inspectors = groups.Single(g => g.GroupName == "Inspectors");
                 RoleContainer inspector = roles.Single(r => r.RoleName == "Inspector");
 
+                Connector.DeleteGroup(new StandardInput { CurrentUserSession = session, EntityId = inspectors.GroupId });
+                Connector.CreateGroup(new CreateGroupInput { CurrentUserSession = session, GroupName = "Surveyors", UserList = new List<Guid>(), RoleList = new List<Guid>() });
                 Connector.DeleteRole(new StandardInput { CurrentUserSession = session, EntityId = inspector.RoleId });
                 Connector.CreateRole(new CreateRoleInput { CurrentUserSession = session, RoleName = "Surveyor", GroupList = new List<Guid>(), RightList = new List<Guid>() });
-                picker.UpdateAllRoles();
-                Action merge = posted.Next();
-                picker.SelectedRole = inspector;
-                Assert.Empty(picker.SelectedRoleRights);
-                merge();
+                groupPicker.UpdateAllGroups();
+                Action mergeGroups = posted.Next();
+                rolePicker.UpdateAllRoles();
+                Action mergeRoles = posted.Next();
+                groupPicker.SelectedGroup = inspectors;
+                rolePicker.SelectedRole = inspector;
+                Assert.Empty(groupPicker.SelectedGroupRoles);
+                Assert.Empty(rolePicker.SelectedRoleRights);
+                mergeGroups();
+                mergeRoles();
 
+                Assert.Equal(new[] { "Surveyors" }, groups.Select(g => g.GroupName).Where(n => n == "Inspectors" || n == "Surveyors"));
                 Assert.Equal(new[] { "Surveyor" }, roles.Select(r => r.RoleName).Where(n => n == "Inspector" || n == "Surveyor"));
             }
             finally
