@@ -211,11 +211,6 @@ namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ViewModel
             var feedbackShowtime = AppConfigReader.ReadInt(AppConfigReader.ShowtimeMilliseconds, 1500);
             if (feedbackShowtime > 0)
             {
-                // An earlier timer is stopped, so it does not hide this message early.
-                if (timer != null)
-                {
-                    timer.Stop();
-                }
                 timer = new DispatcherTimer();
                 timer.Tick += TimerElapsed;
                 timer.Interval = TimeSpan.FromMilliseconds(feedbackShowtime);

@@ -355,12 +355,8 @@ namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ViewModel
             var showtimeMs = AppConfigReader.ReadInt(AppConfigReader.ShowtimeMilliseconds, 1500);
             if (showtimeMs > 0)
             {
-                // A new timer is made for each success. An earlier timer that is still running is
-                // stopped, so it does not hide this message early.
-                if (timer != null)
-                {
-                    timer.Stop();
-                }
+                // A new timer is made for each success. An earlier timer was already stopped by
+                // the reset that comes before every outcome.
                 timer = new DispatcherTimer();
                 timer.Tick += TimerElapsed;
                 timer.Interval = TimeSpan.FromMilliseconds(showtimeMs);

@@ -491,14 +491,11 @@ namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ViewModel {
       RepeatNewPassword = String.Empty;
 
       // Duration comes from configuration and defaults to 1500 ms. Zero or less starts no timer,
-      // so the message stays until the next reset. Each success stops the earlier timer and
-      // starts a new one.
+      // so the message stays until the next reset. Each success starts a new timer; the reset
+      // before it stopped the earlier one.
       Int32 time = AppConfigReader.ReadInt(AppConfigReader.ShowtimeMilliseconds, 1500);
 
       if (time > 0) {
-        if (timer != null) {
-          timer.Stop();
-        }
         timer = new DispatcherTimer();
         timer.Tick += TimerElapsed;
         timer.Interval = TimeSpan.FromMilliseconds(time);
@@ -517,9 +514,6 @@ namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ViewModel {
       Int32 time = AppConfigReader.ReadInt(AppConfigReader.ShowtimeMilliseconds, 1500);
 
       if (time > 0) {
-        if (timer != null) {
-          timer.Stop();
-        }
         timer = new DispatcherTimer();
         timer.Tick += TimerElapsed;
         timer.Interval = TimeSpan.FromMilliseconds(time);
@@ -534,9 +528,6 @@ namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ViewModel {
       Int32 time = AppConfigReader.ReadInt(AppConfigReader.ShowtimeMilliseconds, 1500);
 
       if (time > 0) {
-        if (timer != null) {
-          timer.Stop();
-        }
         timer = new DispatcherTimer();
         timer.Tick += TimerElapsed;
         timer.Interval = TimeSpan.FromMilliseconds(time);
@@ -550,9 +541,6 @@ namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ViewModel {
       Int32 time = AppConfigReader.ReadInt(AppConfigReader.ShowtimeMilliseconds, 1500);
 
       if (time > 0) {
-        if (timer != null) {
-          timer.Stop();
-        }
         timer = new DispatcherTimer();
         timer.Tick += TimerElapsed;
         timer.Interval = TimeSpan.FromMilliseconds(time);

@@ -558,11 +558,6 @@ namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ViewModel
             int showTimeMilliseconds = AppConfigReader.ReadInt(AppConfigReader.ShowtimeMilliseconds, 1500);
             if (showTimeMilliseconds > 0)
             {
-                // An earlier timer is stopped, so it does not hide this message early.
-                if (timer != null)
-                {
-                    timer.Stop();
-                }
                 timer = new DispatcherTimer();
                 timer.Tick += TimerElapsed;
                 timer.Interval = TimeSpan.FromMilliseconds(showTimeMilliseconds);
