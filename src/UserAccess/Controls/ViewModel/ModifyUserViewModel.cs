@@ -232,14 +232,14 @@ namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ViewModel {
     /// </summary>
     public Boolean CanBlockUserExecute {
       get {
-        Boolean temp = this.canBlockUserExecute;
+        Boolean previousValue = this.canBlockUserExecute;
 
         canBlockUserExecute =
           GuiAuthenticationConnector.Instance.LoggedUserData.UserId != Guid.Empty &&
           Login != null &&
           Login.IsLocked != IsUserBlocked;
 
-        if (temp != this.canBlockUserExecute) {
+        if (previousValue != this.canBlockUserExecute) {
           OnPropertyChanged(() => CanBlockUserExecute);
         }
 
@@ -493,12 +493,12 @@ namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ViewModel {
       // Duration comes from configuration and defaults to 1500 ms. Zero or less starts no timer,
       // so the message stays until the next reset. Each success starts a new timer; the reset
       // before it stopped the earlier one.
-      Int32 time = AppConfigReader.ReadInt(AppConfigReader.ShowtimeMilliseconds, 1500);
+      Int32 showTimeMilliseconds = AppConfigReader.ReadInt(AppConfigReader.ShowtimeMilliseconds, 1500);
 
-      if (time > 0) {
+      if (showTimeMilliseconds > 0) {
         timer = new DispatcherTimer();
         timer.Tick += TimerElapsed;
-        timer.Interval = TimeSpan.FromMilliseconds(time);
+        timer.Interval = TimeSpan.FromMilliseconds(showTimeMilliseconds);
         timer.Start();
       }
     }
@@ -511,12 +511,12 @@ namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ViewModel {
       // checks become false.
       Login = null;
 
-      Int32 time = AppConfigReader.ReadInt(AppConfigReader.ShowtimeMilliseconds, 1500);
+      Int32 showTimeMilliseconds = AppConfigReader.ReadInt(AppConfigReader.ShowtimeMilliseconds, 1500);
 
-      if (time > 0) {
+      if (showTimeMilliseconds > 0) {
         timer = new DispatcherTimer();
         timer.Tick += TimerElapsed;
-        timer.Interval = TimeSpan.FromMilliseconds(time);
+        timer.Interval = TimeSpan.FromMilliseconds(showTimeMilliseconds);
         timer.Start();
       }
     }
@@ -525,12 +525,12 @@ namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ViewModel {
       CreateUserLockTextBinding();
       SuccessVisibility = Visibility.Visible;
 
-      Int32 time = AppConfigReader.ReadInt(AppConfigReader.ShowtimeMilliseconds, 1500);
+      Int32 showTimeMilliseconds = AppConfigReader.ReadInt(AppConfigReader.ShowtimeMilliseconds, 1500);
 
-      if (time > 0) {
+      if (showTimeMilliseconds > 0) {
         timer = new DispatcherTimer();
         timer.Tick += TimerElapsed;
-        timer.Interval = TimeSpan.FromMilliseconds(time);
+        timer.Interval = TimeSpan.FromMilliseconds(showTimeMilliseconds);
         timer.Start();
       }
     }
@@ -538,12 +538,12 @@ namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ViewModel {
     private void ShowActiveToSuccess() {
       SuccessVisibility = Visibility.Visible;
 
-      Int32 time = AppConfigReader.ReadInt(AppConfigReader.ShowtimeMilliseconds, 1500);
+      Int32 showTimeMilliseconds = AppConfigReader.ReadInt(AppConfigReader.ShowtimeMilliseconds, 1500);
 
-      if (time > 0) {
+      if (showTimeMilliseconds > 0) {
         timer = new DispatcherTimer();
         timer.Tick += TimerElapsed;
-        timer.Interval = TimeSpan.FromMilliseconds(time);
+        timer.Interval = TimeSpan.FromMilliseconds(showTimeMilliseconds);
         timer.Start();
       }
     }
