@@ -269,16 +269,16 @@ namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ViewModel
 
             // Display time in milliseconds, 1500 when not configured. With zero or less no timer
             // starts, and the success message stays until the next reset.
-            int elapsedTime = AppConfigReader.ReadInt(AppConfigReader.ShowtimeMilliseconds, 1500);
+            int showTimeMilliseconds = AppConfigReader.ReadInt(AppConfigReader.ShowtimeMilliseconds, 1500);
 
-            if (elapsedTime > 0)
+            if (showTimeMilliseconds > 0)
             {
                 timer = new Timer();
 
                 // Hook up the Elapsed event for the timer. 
                 timer.Elapsed += TimerElapsed;
 
-                timer.Interval = elapsedTime;
+                timer.Interval = showTimeMilliseconds;
                 timer.Start();
             }
 
@@ -348,13 +348,13 @@ namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ViewModel
             }
         }
 
-        private void DeleteUser(object o)
+        private void DeleteUser(object parameter)
         {
             try
             {
-                if (o is UserRightsContainerViewModel)
+                if (parameter is UserRightsContainerViewModel)
                 {
-                    UserRightsContainerViewModel input = o as UserRightsContainerViewModel;
+                    UserRightsContainerViewModel input = parameter as UserRightsContainerViewModel;
 
                     // A row that was never saved exists only in this list, so it is just removed.
                     // Saved users are deleted through the row's modify view model.
