@@ -45,7 +45,7 @@ namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ViewModel
         public static DependencyProperty ErrorMessageProperty = DependencyProperty.Register("ErrorMessage", typeof(object), typeof(UserPersonalDataViewModel));
         public static DependencyProperty HasUserRightProperty = DependencyProperty.Register("HasUserRight", typeof(object), typeof(UserPersonalDataViewModel));
 
-        private bool CanChangeUserPasswordCommand
+        private bool CanSaveUserPersonalDataExecute
         {
             get
             {
@@ -464,7 +464,7 @@ namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ViewModel
             {
                 return saveUserPersonalDataCommand ??
                        (saveUserPersonalDataCommand =
-                        new GenericCommand(SaveUserPersonalData, canExecute => CanChangeUserPasswordCommand));
+                        new GenericCommand(SaveUserPersonalData, canExecute => CanSaveUserPersonalDataExecute));
             }
         }
 
