@@ -219,8 +219,8 @@ namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ViewModel
                 // Any Int32 text parses. Empty text clears the error and stores 0.
                 age = value;
 
-                int val;
-                bool valid = int.TryParse(value, out val);
+                int parsedAge;
+                bool valid = int.TryParse(value, out parsedAge);
 
                 if (!valid && !String.IsNullOrEmpty(value))
                 {
@@ -236,7 +236,7 @@ namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ViewModel
 
                     if (valid)
                     {
-                        personalData.CustomData.Age = val;
+                        personalData.CustomData.Age = parsedAge;
                     }
                     else
                     {
@@ -280,10 +280,10 @@ namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ViewModel
             {
                 logoutIdleTime = value;
 
-                uint val;
+                uint parsedLogoutIdleTime;
                 // Parsed as uint, so "-1" or anything above 4294967295 is an error. Empty text
                 // stores 0.
-                bool valid = uint.TryParse(value, out val);
+                bool valid = uint.TryParse(value, out parsedLogoutIdleTime);
 
                 if (!valid && !String.IsNullOrEmpty(value))
                 {
@@ -299,7 +299,7 @@ namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ViewModel
 
                     if (valid)
                     {
-                        personalData.CustomData.LogoutIdleTime = val;
+                        personalData.CustomData.LogoutIdleTime = parsedLogoutIdleTime;
                     }
                     else
                     {
@@ -530,8 +530,8 @@ namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ViewModel
                     EntityId = Login.UserId,
                 };
 
-                var pd = connector.GetPersonalData(request);
-                var personalData = pd.PersonalData;
+                var personalDataOutput = connector.GetPersonalData(request);
+                var personalData = personalDataOutput.PersonalData;
 
                 // CustomData is filled before assignment so the PersonalData setter sets every
                 // field and the Website getter has an object to read.
