@@ -139,7 +139,7 @@ namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ViewModel
 
             // This removes users whose UserId no longer comes back from the service. ToList is
             // needed because removing items while enumerating the collection would throw.
-            var oldUsers = allUsers.Where(u => !allUsersOutput.Any(u1 => u1.UserId == u.UserId)).ToList();
+            var oldUsers = allUsers.Where(u => !allUsersOutput.Any(fetchedUser => fetchedUser.UserId == u.UserId)).ToList();
             foreach (var oldUser in oldUsers)
             {
                 allUsers.Remove(oldUser);
@@ -164,12 +164,12 @@ namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ViewModel
                 else
                 {
                     // Update the current active status and name in case the user was locked or his/her name will change
-                    var u = allUsers.Single(u1 => u1.UserId == user.UserId);
+                    var existingUser = allUsers.Single(u => u.UserId == user.UserId);
                     // The fields are copied into the existing instance rather than replacing it.
                     // The object a selection points to therefore stays in the list.
-                    u.IsLocked = user.IsLocked;
-                    u.UserName = user.UserName;
-                    u.ActiveTo = user.ActiveTo;
+                    existingUser.IsLocked = user.IsLocked;
+                    existingUser.UserName = user.UserName;
+                    existingUser.ActiveTo = user.ActiveTo;
                 }
             }
 
