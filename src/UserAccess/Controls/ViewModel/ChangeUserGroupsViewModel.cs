@@ -116,9 +116,9 @@ namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ViewModel
             }
         }
 
-        private void GroupChanged(object obj)
+        private void GroupChanged(object parameter)
         {
-            var group = obj as GroupContainer;
+            var group = parameter as GroupContainer;
             if (group == null)
             {
                 return;
