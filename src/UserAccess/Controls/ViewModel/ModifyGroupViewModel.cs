@@ -354,9 +354,9 @@ namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ViewModel
 
             // The banner stays for ShowtimeMilliseconds from config, 1500 ms by default. Zero or
             // less keeps it visible until the next action resets it.
-            int sht = AppConfigReader.ReadInt(AppConfigReader.ShowtimeMilliseconds, 1500);
+            int showTimeMilliseconds = AppConfigReader.ReadInt(AppConfigReader.ShowtimeMilliseconds, 1500);
 
-            if (sht > 0)
+            if (showTimeMilliseconds > 0)
             {
                 // Each success stops the timer started earlier and starts its own, so only the
                 // latest banner's timer hides it.
@@ -366,7 +366,7 @@ namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ViewModel
                 }
                 timer = new DispatcherTimer();
                 timer.Tick += new EventHandler(TimerElapsed);
-                timer.Interval = TimeSpan.FromMilliseconds(sht);
+                timer.Interval = TimeSpan.FromMilliseconds(showTimeMilliseconds);
                 timer.Start();
             }
         }

@@ -338,8 +338,8 @@ namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ViewModel
 
             // Show time comes from config, 1500 ms by default. Zero or less starts no timer, so
             // the success flag stays visible until the next reset.
-            int result = AppConfigReader.ReadInt(AppConfigReader.ShowtimeMilliseconds, 1500);
-            if (result > 0)
+            int showTimeMilliseconds = AppConfigReader.ReadInt(AppConfigReader.ShowtimeMilliseconds, 1500);
+            if (showTimeMilliseconds > 0)
             {
                 // A new timer is created on every success, and the earlier one is stopped first.
                 if (this.timer != null)
@@ -348,7 +348,7 @@ namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ViewModel
                 }
                 this.timer = new DispatcherTimer();
                 this.timer.Tick += new EventHandler(this.TimerElapsed);
-                this.timer.Interval = TimeSpan.FromMilliseconds(result);
+                this.timer.Interval = TimeSpan.FromMilliseconds(showTimeMilliseconds);
                 this.timer.Start();
             }
         }
