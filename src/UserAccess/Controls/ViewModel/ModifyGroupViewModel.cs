@@ -392,8 +392,8 @@ namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ViewModel
             ErrorVisibility = Visibility.Visible;
 
             // SetBinding replaces any earlier error binding, so only the latest message is shown.
-            Binding b = message.CreateTranslateBinding();
-            BindingOperations.SetBinding(this, ModifyGroupViewModel.ErrorMessageProperty, b);
+            Binding errorBinding = message.CreateTranslateBinding();
+            BindingOperations.SetBinding(this, ModifyGroupViewModel.ErrorMessageProperty, errorBinding);
 
             ShowRegisterErrorInfo(message);
         }
