@@ -419,15 +419,15 @@ namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ViewModel
             {
                 // The empty id makes the role-merge handler match this role by name until the
                 // server supplies an id.
-                UserRightsRolesContainerViewModel urrcvm = new UserRightsRolesContainerViewModel()
+                UserRightsRolesContainerViewModel roleContainerViewModel = new UserRightsRolesContainerViewModel()
                 {
                     SelectedRole = new RoleContainer(Guid.Empty, FindRoleName(), string.Empty, true),
                     RefreshParent = ResetViewModel
                 };
                 // The entry is listed before saving, so it shows at once. An exception from saving
                 // is shown through ShowError.
-                AllRolesList.Add(urrcvm);
-                urrcvm.SaveRoleData();
+                AllRolesList.Add(roleContainerViewModel);
+                roleContainerViewModel.SaveRoleData();
             }
             catch (Exception ex)
             {
