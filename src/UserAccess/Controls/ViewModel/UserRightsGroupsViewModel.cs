@@ -64,8 +64,8 @@ namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ViewModel
                 this.selectedGroup = value;
                 if (this.SelectedGroup != null)
                 {
-                    ResetDelegate deleg = () => value.ResetViewModel();
-                    deleg.BeginInvoke(null, null);     
+                    ResetDelegate reset = () => value.ResetViewModel();
+                    reset.BeginInvoke(null, null);     
                 }
                 
             }
