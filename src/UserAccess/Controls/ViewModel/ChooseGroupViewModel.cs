@@ -137,10 +137,10 @@ namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ViewModel
             {
                 // Groups whose GroupId is no longer returned are removed and new ones appended, so
                 // existing instances stay in the collection.
-                var disabledGroups = allGroups.Where(r => !allGroupsOutput.GroupList.Any(r1 => r1.GroupId == r.GroupId)).ToList();
-                foreach (var disabledgroup in disabledGroups)
+                var removableGroups = allGroups.Where(r => !allGroupsOutput.GroupList.Any(r1 => r1.GroupId == r.GroupId)).ToList();
+                foreach (var removableGroup in removableGroups)
                 {
-                    allGroups.Remove(disabledgroup);
+                    allGroups.Remove(removableGroup);
                 }
 
                 foreach (var group in allGroupsOutput.GroupList)
