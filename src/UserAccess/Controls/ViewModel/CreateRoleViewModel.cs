@@ -496,8 +496,8 @@ namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ViewModel
         private void TimerElapsed(object sender, EventArgs e)
         {
             // Stopping the timer makes it fire once. A DispatcherTimer repeats until stopped.
-            DispatcherTimer timer = (DispatcherTimer)sender;
-            timer.Stop();
+            DispatcherTimer elapsedTimer = (DispatcherTimer)sender;
+            elapsedTimer.Stop();
             ResetViewModel();
         }
 
