@@ -141,8 +141,7 @@ namespace Belvatia.MelriRio.Common.Presentation.UserAccess.Controls.ViewModel
 
                 foreach (var role in allRolesOutput.RoleList)
                 {
-                    var role1 = role;
-                    if (!allRoles.Any(r => r.RoleId == role1.RoleId))
+                    if (!allRoles.Any(r => r.RoleId == role.RoleId))
                     {
                         allRoles.Add(role);
                     }
