@@ -25,10 +25,10 @@ namespace Belvatia.MelriRio.Common.Presentation.EmsViewer.Controls.Converter
         {
             if (value is EmsItemDataQualityType)
             {
-                EmsItemDataQualityType qaluityType = (EmsItemDataQualityType)value;
+                EmsItemDataQualityType qualityType = (EmsItemDataQualityType)value;
                 // The switch is on the underlying integer, so the listed values need not be named
                 // enum members. Any value not listed falls through to Transparent.
-                switch ((int)qaluityType)
+                switch ((int)qualityType)
                 {
                     // rot
                     case 0:
