@@ -26,34 +26,33 @@ namespace Belvatia.MelriRio.Common.Presentation.EmsViewer.Controls.Converter
             if (value is EmsItemDataQualityType)
             {
                 EmsItemDataQualityType qualityType = (EmsItemDataQualityType)value;
-                // The switch is on the underlying integer, so the listed values need not be named
-                // enum members. Any value not listed falls through to Transparent.
-                switch ((int)qualityType)
+                // Any value not listed falls through to Transparent.
+                switch (qualityType)
                 {
                     // rot
-                    case 0:
-                    case 4:
-                    case 8:
-                    case 12:
-                    case 16:
-                    case 24:
-                    case 28:
+                    case EmsItemDataQualityType.Bad:
+                    case EmsItemDataQualityType.BadConfigurationError:
+                    case EmsItemDataQualityType.BadNotConnected:
+                    case EmsItemDataQualityType.BadDeviceFailure:
+                    case EmsItemDataQualityType.BadSensorFailure:
+                    case EmsItemDataQualityType.BadCommFailure:
+                    case EmsItemDataQualityType.BadOutOfService:
                         return new SolidColorBrush(Colors.Red);
 
                     // gelb
-                    case 20:
-                    case 32:
-                    case 64:
-                    case 68:
-                    case 80:
-                    case 84:
-                    case 88:
-                    case 216:
-                    case 65535:
+                    case EmsItemDataQualityType.BadLastKnownValue:
+                    case EmsItemDataQualityType.BadWaitingForInitialData:
+                    case EmsItemDataQualityType.Uncertain:
+                    case EmsItemDataQualityType.UncertainLastUsableValue:
+                    case EmsItemDataQualityType.UncertainSensorNotAccurate:
+                    case EmsItemDataQualityType.UncertainEUExceeded:
+                    case EmsItemDataQualityType.UncertainSubNormal:
+                    case EmsItemDataQualityType.GoodLocalOverride:
+                    case EmsItemDataQualityType.Unknown:
                         return new SolidColorBrush(Colors.Yellow);
 
-                    // 192 = grün
-                    case 192:
+                    // grün
+                    case EmsItemDataQualityType.Good:
                         return new SolidColorBrush(Colors.Green);
 
                     default:
