@@ -59,7 +59,7 @@ namespace Belvatia.MelriRio.Common.Presentation.EmsViewer.Controls.ViewModel
                 {
                     // A node is visible when at least one child is visible, checked recursively
                     // down the tree. An empty list gives false; only a null list gives true.
-                    return this.Children.Any(a => a.IsVisible);
+                    return this.Children.Any(child => child.IsVisible);
                 }
                 return true;
             }

@@ -54,20 +54,20 @@ namespace Belvatia.MelriRio.Common.Presentation.EmsViewer.Controls.ViewModel
             this.EmsItemExt = emsItem;
 
             // emsData must not be null, since its Children are read here.
-            var matchingEmsItems = emsData.Children.Where(a => a is EmsItem);
-            EmsItem emsParent = null;
+            var matchingEmsItems = emsData.Children.Where(child => child is EmsItem);
+            EmsItem emsTreeItem = null;
             if (matchingEmsItems != null && matchingEmsItems.Count() > 0)
             {
                 // The parent must hold an EmsItem child with the item's full name. Otherwise First
                 // throws. The count check only covers the case of no EmsItem children.
-                emsParent = matchingEmsItems.First(a => a.FullName == emsItem.FullName) as EmsItem;
+                emsTreeItem = matchingEmsItems.First(child => child.FullName == emsItem.FullName) as EmsItem;
             }
 
-            if (emsParent != null)
+            if (emsTreeItem != null)
             {
-                // The unit follows the matching parent item's unit type in the current unit set.
+                // The unit follows the matching tree item's unit type in the current unit set.
                 // It stays null when the parent has no EmsItem children.
-                this.Unit = UnitSetSingleton.GetCurrentUnit(emsParent.UnitType);
+                this.Unit = UnitSetSingleton.GetCurrentUnit(emsTreeItem.UnitType);
             }
         }
         
@@ -263,25 +263,25 @@ namespace Belvatia.MelriRio.Common.Presentation.EmsViewer.Controls.ViewModel
                 return false;
             }
 
-            var tmp = obj as EmsItemViewModel;
-            if (tmp == null)
+            var other = obj as EmsItemViewModel;
+            if (other == null)
             {
                 return false;
             }
 
             // Equality uses only the full name, so two view models of the same item are equal
             // whatever their value or unit.
-            return object.Equals(tmp.FullName, this.FullName);
+            return object.Equals(other.FullName, this.FullName);
         }
 
-        public bool Equals(EmsItemViewModel p)
+        public bool Equals(EmsItemViewModel other)
         {
-            if ((object)p == null)
+            if ((object)other == null)
             {
                 return false;
             }
 
-            return (object.Equals(p.FullName, this.FullName));
+            return (object.Equals(other.FullName, this.FullName));
         }
 
         public new int GetHashCode() 
