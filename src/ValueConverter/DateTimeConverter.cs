@@ -24,10 +24,10 @@ namespace Belvatia.MelriRio.Common.Presentation.ValueConverter
             }
             else if (value is DateTime && targetType == typeof(String))
             {
-                var d = ConvertToLocal((DateTime)value);
+                var localTime = ConvertToLocal((DateTime)value);
                 // A String target is formatted with the thread's current culture, not the culture
                 // argument.
-                return d == null ? null : FormatDateTime(d.Value);
+                return localTime == null ? null : FormatDateTime(localTime.Value);
             }
 
             throw new ArgumentException("Use DateTimeConverter only for DateTime objects.");
@@ -41,34 +41,34 @@ namespace Belvatia.MelriRio.Common.Presentation.ValueConverter
 
                 if (valueType == typeof(DateTime))
                 {
-                    var d = (DateTime)value;
+                    var dateTime = (DateTime)value;
                     // An edited value of Unspecified kind is local time too, as the parsed ones
                     // below; Utc values pass through.
-                    if (d.Kind == DateTimeKind.Unspecified)
+                    if (dateTime.Kind == DateTimeKind.Unspecified)
                     {
-                        d = DateTime.SpecifyKind(d, DateTimeKind.Local);
+                        dateTime = DateTime.SpecifyKind(dateTime, DateTimeKind.Local);
                     }
-                    return ConvertToUtc(d);
+                    return ConvertToUtc(dateTime);
                 }
                 else if (valueType == typeof(String))
                 {
-                    var d = DateTime.Parse(value.ToString());
+                    var dateTime = DateTime.Parse(value.ToString());
                     // Parsed, OLE Automation and file-time inputs are all marked Local so that
                     // ConvertToUtc shifts them. An Unspecified value would come back unshifted.
-                    d = DateTime.SpecifyKind(d, DateTimeKind.Local);
-                    return ConvertToUtc(d);
+                    dateTime = DateTime.SpecifyKind(dateTime, DateTimeKind.Local);
+                    return ConvertToUtc(dateTime);
                 }
                 else if (valueType == typeof(Double))
                 {
-                    var d = DateTime.FromOADate((Double)value);
-                    d = DateTime.SpecifyKind(d, DateTimeKind.Local);
-                    return ConvertToUtc(d);
+                    var dateTime = DateTime.FromOADate((Double)value);
+                    dateTime = DateTime.SpecifyKind(dateTime, DateTimeKind.Local);
+                    return ConvertToUtc(dateTime);
                 }
                 else if (valueType == typeof(Int64))
                 {
-                    var d = DateTime.FromFileTime((Int64)value);
-                    d = DateTime.SpecifyKind(d, DateTimeKind.Local);
-                    return ConvertToUtc(d);
+                    var dateTime = DateTime.FromFileTime((Int64)value);
+                    dateTime = DateTime.SpecifyKind(dateTime, DateTimeKind.Local);
+                    return ConvertToUtc(dateTime);
                 }
             }
 
