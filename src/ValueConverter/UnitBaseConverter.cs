@@ -62,11 +62,11 @@ namespace Belvatia.MelriRio.Common.Presentation.ValueConverter
         {
             if (unit is Type)
             {
-                Belvatia.MelriRio.Common.Unit.IUnit tempUnit = System.Activator.CreateInstance(unit as Type) as Belvatia.MelriRio.Common.Unit.IUnit;
+                Belvatia.MelriRio.Common.Unit.IUnit createdUnit = System.Activator.CreateInstance(unit as Type) as Belvatia.MelriRio.Common.Unit.IUnit;
 
                 // A newly created unit takes precision and abbreviation settings from the shared
                 // unit set.
-                return SetIUnitProperties(ref tempUnit);
+                return SetIUnitProperties(ref createdUnit);
             }
             else if (unit is Belvatia.MelriRio.Common.Unit.IUnit)
             {
