@@ -35,7 +35,7 @@ namespace Belvatia.MelriRio.Common.Presentation.ValueConverter
             if (targetType != typeof(Visibility))
             {
                 throw new ArgumentException(string.Format("BoolToVisibilityConverter can not convert to type: {0}. " +
-                                                          "Wrong targetType, it has to be Show type.", targetType));
+                                                          "Wrong targetType, it has to be Visibility type.", targetType));
             }
 
             // Any value that is not a bool is rejected. False gives Collapsed and true gives
@@ -77,7 +77,7 @@ namespace Belvatia.MelriRio.Common.Presentation.ValueConverter
             {
                 throw new ArgumentException(string.Format(
                     "BoolToVisibilityConverter can not convert back from value type: " +
-                    "{0}. Wrong value type, it has to be Show type.", value.GetType()));
+                    "{0}. Wrong value type, it has to be Visibility type.", value.GetType()));
             }
 
             // Hidden and Collapsed both give false, so Hidden round-trips as Collapsed.
