@@ -42,7 +42,7 @@ namespace Belvatia.MelriRio.Common.Presentation.AttachedProperties
                 "LayoutRotateTransform",
                 typeof (RotateTransform),
                 typeof (RotationalHelper),
-                new UIPropertyMetadata(on_layout_rotate_transform_changed));
+                new UIPropertyMetadata(OnLayoutRotateTransformChanged));
 
         /// <summary>
         /// Identifies the ControlToRotateProperty attached dependency property.
@@ -52,7 +52,7 @@ namespace Belvatia.MelriRio.Common.Presentation.AttachedProperties
                 "ControlToRotate",
                 typeof (FrameworkElement),
                 typeof (RotationalHelper),
-                new UIPropertyMetadata(on_control_to_rotate_changed));
+                new UIPropertyMetadata(OnControlToRotateChanged));
 
         /// <summary>
         /// Provides access to singleton instance of the RotationalHelper.
@@ -89,7 +89,7 @@ namespace Belvatia.MelriRio.Common.Presentation.AttachedProperties
         /// </summary>
         /// <param name="d">Changed element</param>
         /// <param name="e">Event data for the event</param>
-        private static void on_layout_rotate_transform_changed(DependencyObject d,DependencyPropertyChangedEventArgs e)
+        private static void OnLayoutRotateTransformChanged(DependencyObject d,DependencyPropertyChangedEventArgs e)
         {
             // Clearing the property to null also lands here and throws, because null is not a
             // RotateTransform.
@@ -128,7 +128,7 @@ namespace Belvatia.MelriRio.Common.Presentation.AttachedProperties
         /// </summary>
         /// <param name="d">Changed element</param>
         /// <param name="e">Event data for the event</param>
-        private static void on_control_to_rotate_changed(DependencyObject d,DependencyPropertyChangedEventArgs e)
+        private static void OnControlToRotateChanged(DependencyObject d,DependencyPropertyChangedEventArgs e)
         {
             // Clearing the property to null also throws here, because null is not a
             // FrameworkElement.
@@ -149,7 +149,7 @@ namespace Belvatia.MelriRio.Common.Presentation.AttachedProperties
         /// </summary>
         /// <param name="sender">The Handled visual element.</param>
         /// <param name="args">The event data for the attached event.</param>
-        private void element_mouse_left_button_down(object sender, MouseButtonEventArgs args)
+        private void ElementMouseLeftButtonDown(object sender, MouseButtonEventArgs args)
         {
             // Ends any drag still in progress, so window handlers are never subscribed twice.
             Clear();
@@ -171,7 +171,7 @@ namespace Belvatia.MelriRio.Common.Presentation.AttachedProperties
                 controlToRotate.Height = controlToRotate.ActualHeight;
 
                 // The anchor's window, looked up again for each drag.
-                get_top_window(rotationAnchor);
+                GetTopWindow(rotationAnchor);
 
                 // Saves the initial point
                 initialPoint = args.GetPosition(null);
@@ -183,9 +183,9 @@ namespace Belvatia.MelriRio.Common.Presentation.AttachedProperties
                     topWindow);
 
                 // Subscribes to the Windows MouseMove and MouseLeftButtonUp events
-                topWindow.MouseMove += top_window_on_mouse_move;
+                topWindow.MouseMove += TopWindowOnMouseMove;
                 // Preview event, so the release is seen even when a child element handles it.
-                topWindow.PreviewMouseLeftButtonUp += top_window_mouse_left_button_up;
+                topWindow.PreviewMouseLeftButtonUp += TopWindowMouseLeftButtonUp;
                 // The window cursor is saved here for Clear to restore, and the anchor's cursor is
                 // shown for the length of the drag.
                 cursor = topWindow.Cursor;
@@ -199,7 +199,7 @@ namespace Belvatia.MelriRio.Common.Presentation.AttachedProperties
         /// </summary>
         /// <param name="sender">The Handled visual element.</param>
         /// <param name="args">The event data for the attached event.</param>
-        private void top_window_mouse_left_button_up(object sender, MouseButtonEventArgs args)
+        private void TopWindowMouseLeftButtonUp(object sender, MouseButtonEventArgs args)
         {
             Clear();
             // Marks the release as handled, so elements under the pointer do not also act on it.
@@ -212,7 +212,7 @@ namespace Belvatia.MelriRio.Common.Presentation.AttachedProperties
         /// </summary>
         /// <param name="sender">The Handled visual element.</param>
         /// <param name="args">The event data for the attached event.</param>
-        private void top_window_on_mouse_move(object sender, MouseEventArgs args)
+        private void TopWindowOnMouseMove(object sender, MouseEventArgs args)
         {
             // If the left mouse button is pressed
             if (args.LeftButton == MouseButtonState.Pressed && rotateTransform != null)
@@ -273,7 +273,7 @@ namespace Belvatia.MelriRio.Common.Presentation.AttachedProperties
             if (rotateTransforms.TryGetValue(anchorControl, out registered) == false)
             {
                 rotateTransforms.Add(anchorControl, transform);
-                anchorControl.PreviewMouseLeftButtonDown += element_mouse_left_button_down;
+                anchorControl.PreviewMouseLeftButtonDown += ElementMouseLeftButtonDown;
             }
         }
 
@@ -306,8 +306,8 @@ namespace Belvatia.MelriRio.Common.Presentation.AttachedProperties
                 rotateTransform = null;
 
                 // Unsubscribes from the topWindow MouseMove and MouseLeftButtonUp event
-                topWindow.MouseMove -= top_window_on_mouse_move;
-                topWindow.PreviewMouseLeftButtonUp -= top_window_mouse_left_button_up;
+                topWindow.MouseMove -= TopWindowOnMouseMove;
+                topWindow.PreviewMouseLeftButtonUp -= TopWindowMouseLeftButtonUp;
                 topWindow = null;
             }
         }
@@ -316,7 +316,7 @@ namespace Belvatia.MelriRio.Common.Presentation.AttachedProperties
         ///     Gets a reference to the topWindow that contains the visual object.
         /// </summary>
         /// <param name="element">The visual element</param>
-        private void get_top_window(FrameworkElement element)
+        private void GetTopWindow(FrameworkElement element)
         {
             // Finds innermost Window that contains a visual element
             topWindow = Window.GetWindow(element);
