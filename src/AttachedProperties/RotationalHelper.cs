@@ -222,12 +222,12 @@ namespace Belvatia.MelriRio.Common.Presentation.AttachedProperties
                 // The new angle is the start angle plus the change in pointer direction around the
                 // center, turned from radians into degrees (180/π). Moving from straight right of
                 // the center to straight below gives π/2, which adds 90 degrees, a clockwise turn.
-                double currLocDX = CalculateAngle(centerPoint, currentPoint);
-                double initLocDX = CalculateAngle(centerPoint, initialPoint);
-                double deltaDX = currLocDX - initLocDX;
+                double currentPointAngle = CalculateAngle(centerPoint, currentPoint);
+                double initialPointAngle = CalculateAngle(centerPoint, initialPoint);
+                double pointAngleChange = currentPointAngle - initialPointAngle;
                 // Passing straight above the center makes the raw direction jump by 2π. That adds
                 // 360 degrees, which leaves the visual rotation unchanged.
-                double angle = deltaDX * 57.29577951308232;
+                double angle = pointAngleChange * 57.29577951308232;
                 angle += initialAngle;
 
                 // At the center itself the direction is NaN, so the last angle stays.
