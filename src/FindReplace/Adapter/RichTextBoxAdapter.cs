@@ -59,8 +59,8 @@ namespace Belvatia.MelriRio.Common.Presentation.FindReplace.Adapter
         TextRange oldsel;
         public void Select(int start, int length)
         {
-            TextPointer startt = rtb.Document.ContentStart;
-            rtb.Selection.Select(GetPoint(startt, start), GetPoint(startt, start + length));
+            TextPointer documentStart = rtb.Document.ContentStart;
+            rtb.Selection.Select(GetPoint(documentStart, start), GetPoint(documentStart, start + length));
             // The character rect is relative to the visible area, so it is added to the current offset.
             rtb.ScrollToVerticalOffset(rtb.VerticalOffset + rtb.Selection.Start.GetCharacterRect(LogicalDirection.Forward).Top);
             // The match is highlighted yellow. The next selection change clears the highlight and
@@ -78,20 +78,20 @@ namespace Belvatia.MelriRio.Common.Presentation.FindReplace.Adapter
 
         public void Replace(int start, int length, string replaceWith)
         {
-            TextPointer startt = rtb.Document.ContentStart;
-            var textRange = new TextRange(GetPoint(startt, start), GetPoint(startt, start + length));
+            TextPointer documentStart = rtb.Document.ContentStart;
+            var textRange = new TextRange(GetPoint(documentStart, start), GetPoint(documentStart, start + length));
             textRange.Text = replaceWith;
         }
 
         /// <summary>
-        /// GetPositionAtOffset also counts element starts and ends, so it can land short of x
-        /// characters. Steps one symbol at a time until the text before it has x characters or the
+        /// GetPositionAtOffset also counts element starts and ends, so it can land short of offset
+        /// characters. Steps one symbol at a time until the text before it has offset characters or the
         /// document ends. Offset 5 past two opening tags covers only 3 characters, so it moves on.
         /// </summary>
-        static TextPointer GetPoint(TextPointer start, int x)
+        static TextPointer GetPoint(TextPointer start, int offset)
         {
-            TextPointer curr = start.GetPositionAtOffset(x);
-            while ((new TextRange(start, curr).Text.Length) < x)
+            TextPointer curr = start.GetPositionAtOffset(offset);
+            while ((new TextRange(start, curr).Text.Length) < offset)
             {
                 if (curr.GetPositionAtOffset(1, LogicalDirection.Forward) == null)
                 {
@@ -102,9 +102,9 @@ namespace Belvatia.MelriRio.Common.Presentation.FindReplace.Adapter
             return curr;
         }
 
-        static int GetPos(TextPointer start, TextPointer p)
+        static int GetPos(TextPointer start, TextPointer position)
         {
-            return (new TextRange(start, p).Text.Length);
+            return (new TextRange(start, position).Text.Length);
         }
     }
 }
