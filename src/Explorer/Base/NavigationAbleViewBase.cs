@@ -88,8 +88,8 @@ namespace Belvatia.MelriRio.Common.Presentation.Explorer.Base
             {
                 if (openInNewWindow == null)
                     openInNewWindow = new GenericCommand(
-                        new Action(this.OpenInNewWindowHandler),
-                        new Func<object, bool>(canExecute => true));
+                        this.OpenInNewWindowHandler,
+                        canExecute => true);
                 return openInNewWindow;
             }
         }
