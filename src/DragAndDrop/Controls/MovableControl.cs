@@ -137,10 +137,10 @@ namespace Belvatia.MelriRio.Common.Presentation.DragAndDrop.Controls
             {
                 // The nearest Panel ancestor provides both the coordinate space and the bounds for
                 // dragging; without one, the root of the visual tree (the window) does.
-                DependencyObject oParent = this.FindParent<Panel>(this);
-                if (oParent is FrameworkElement)
+                DependencyObject ancestor = this.FindParent<Panel>(this);
+                if (ancestor is FrameworkElement)
                 {
-                    this.parent = oParent as FrameworkElement;
+                    this.parent = ancestor as FrameworkElement;
                 }
             }
         }
@@ -177,7 +177,7 @@ namespace Belvatia.MelriRio.Common.Presentation.DragAndDrop.Controls
 
                 Point currentPosition = this.CheckBounds(e.GetPosition(this.parent));
 
-                this.MoveLabel(currentPosition);
+                this.MoveControl(currentPosition);
 
                 this.RecalculateCenterPoint();
             }
@@ -245,7 +245,7 @@ namespace Belvatia.MelriRio.Common.Presentation.DragAndDrop.Controls
         /// Calculates how far the mouse moved compared to the point where we right-mouse clicked the control and applies that move to the control margins to offset it to follow the mouse cursor.
         /// </summary>
         /// <param name="currentPosition">Current mouse position</param>
-        private void MoveLabel(Point currentPosition)
+        private void MoveControl(Point currentPosition)
         {
             // Subtracts the grab offset so the point that was clicked stays under the cursor.
             this.Margin = new Thickness(currentPosition.X - this.initialPoint.X, currentPosition.Y - this.initialPoint.Y, 0, 0);
