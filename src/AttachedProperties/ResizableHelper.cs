@@ -42,7 +42,7 @@ namespace Belvatia.MelriRio.Common.Presentation.AttachedProperties
         private Point initialPosition;
         private double initialWidth;
         private double minimalHeight;
-        private double minimalWidht;
+        private double minimalWidth;
         private Window topWindow;
 
         #endregion
@@ -104,7 +104,7 @@ namespace Belvatia.MelriRio.Common.Presentation.AttachedProperties
 
                 // The target must stay larger than twice the anchor. For example, a 10×8 anchor
                 // keeps the target above 20×16.
-                minimalWidht = anchor.ActualWidth * 2;
+                minimalWidth = anchor.ActualWidth * 2;
                 minimalHeight = anchor.ActualHeight * 2;
 
                 // The window of the element being resized, looked up again for each drag.
@@ -144,7 +144,7 @@ namespace Belvatia.MelriRio.Common.Presentation.AttachedProperties
 
                     // A value at or below the minimum is ignored, so that dimension keeps the last
                     // accepted size.
-                    if (newControlWidth > minimalWidht)
+                    if (newControlWidth > minimalWidth)
                     {
                         controlToResize.Width = newControlWidth;
                     }
